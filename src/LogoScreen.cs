@@ -1,0 +1,72 @@
+using UnityEngine;
+
+public class LogoScreen : MonoBehaviour
+{
+	public Material logoMaterial;
+
+	float stayTime;
+	bool loginTryFlag;
+
+	// Use this for initialization
+	void Start ()
+	{
+		stayTime = 0;
+		if(logoMaterial != null) {
+			logoMaterial.color = new Color(1, 1, 1, 0);
+		}
+		else {
+			Debug.Log ("Logo Material is not found.");
+		}
+
+		GlobalScript.Instance.sceneFlow.CheckGlobalScript ();	// 内部でGlobalObjectsの初期化が実行される
+
+#if !UNITY_EDITOR && (UNITY_ANDROID || UNITY_IPHONE)
+		// GooglePlay or ゲームセンター - ログイン中かどうかを確認する (ログインが開始されてない場合は開始するが待たない)
+		GlobalScript.Instance.SocialLogin();
+#endif
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+		if(GlobalScript.IsAndroidBackKey() == true)
+		{
+			OnButtonClicked("Back Button");
+		}
+
+		if(logoMaterial != null) {
+			float color = 0;
+
+			if(stayTime < 1.44f) {
+				// フェードイン
+				color = Mathf.Lerp(0, 1, stayTime / 0.4f);
+				color = Mathf.Clamp01(color);
+			}
+			else {
+				// フェードアウト
+				color = Mathf.Lerp(0, 1, (2.88f - stayTime) / 0.4f);
+				color = Mathf.Clamp01(color);
+			}
+
+			logoMaterial.color = new Color(1, 1, 1, color);
+		}
+
+		if(stayTime >= 2.88f) {
+			GlobalScript.Instance.sceneFlow.GoTo(SceneFlow.State.Title);
+		}
+
+		stayTime += Time.deltaTime;
+
+	}
+	
+	// ButtonSuportから値が来た
+	void OnButtonClicked (string buttonName)
+	{
+		switch (buttonName)
+		{
+		case "Back Button":
+			GlobalScript.Instance.sceneFlow.GoTo(SceneFlow.State.Title);
+			break;
+		}
+	}
+}
