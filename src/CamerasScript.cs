@@ -35,7 +35,7 @@ public class CamerasScript : MonoBehaviour
         GlobalObjects globalObjects = SceneFlow.GetGlobalObjects();
 
         // While a global message is shown, the camera layout is left unchanged.
-        if (globalObjects != null && globalObjects.CurrentMesage != GlobalObjects.MessageType.None)
+        if (globalObjects != null && globalObjects.CurrentMesage != GlobalObjects.MessageType.Nothing)
         {
             return;
         }

@@ -786,7 +786,7 @@ public class CharactorMenu : MonoBehaviour {
                                     }
                                     if(noEffectFlag == true) {
                                         GlobalObjects global = SceneFlow.GetGlobalObjects();
-                                        if(global && global.CurrentMesage == GlobalObjects.MessageType.No) {
+                                        if(global && global.CurrentMesage == GlobalObjects.MessageType.Nothing) {
                                             // The message is shown only when no other message box
                                             // is currently up.
                                             global.ShowMessageBox(GlobalObjects.MessageType.ConfirmOKMessage, "效果不再持续\0\0\0\0\0\0", false, null);

@@ -57,7 +57,7 @@ public class GameCameraScript : MonoBehaviour
 		globalObjects	= SceneFlow.GetGlobalObjects();
 		// While a global message is showing or a replay drives the transform, the camera state
 		// machine is frozen.
-		if( (globalObjects!=null) && (globalObjects.CurrentMesage!=GlobalObjects.Message.None) ){
+		if( (globalObjects!=null) && (globalObjects.CurrentMesage!=GlobalObjects.MessageType.Nothing) ){
 			return;
 		}
 		if(replayFlag){

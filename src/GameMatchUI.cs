@@ -863,7 +863,7 @@ public class GameMatchUI : MonoBehaviour {
         case "Menu Button":
             // While a move to the menu is pending the button does nothing; otherwise the menu
             // opens only after any screen fade has finished.
-            if (GlobalScript.Instance.matchInfo.gotoMenu != Consts.GotoMenu.None)
+            if (GlobalScript.Instance.matchInfo.gotoMenu != MatchInfo.GotoMenu.Nothing)
             {
             } else {
                 if (menuWindow)

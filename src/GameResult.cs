@@ -808,13 +808,13 @@ public class GameResult : MonoBehaviour {
 				// message is shown and nothing changes.
 				if(GlobalScript.Instance.personalInfo.ticket < GlobalScript.Instance.matchInfo.missionInfo.ticket) {
 					GlobalObjects globalObjects = SceneFlow.GetGlobalObjects();
-					if(globalObjects && (globalObjects.CurrentMesage == GlobalObjects.MessageType.Invalid)) {
+					if(globalObjects && (globalObjects.CurrentMesage == GlobalObjects.MessageType.Nothing)) {
 						globalObjects.ShowMessageBox(GlobalObjects.MessageType.ConfirmOKMessage, "票不足" + "\0\0\0\0\0\0\0", false, null);
 					}
 				}
 				else {
 					GlobalObjects globalObjects = SceneFlow.GetGlobalObjects();
-					if(globalObjects && (globalObjects.CurrentMesage == GlobalObjects.MessageType.Invalid)) {
+					if(globalObjects && (globalObjects.CurrentMesage == GlobalObjects.MessageType.Nothing)) {
 						// This object is passed to the message box, and the "OK Button" case below
 						// then starts the retry.
 						globalObjects.ShowMessageBox(GlobalObjects.MessageType.ConfirmOKCancelMessage, "要消费票吗？" + "\0\0\0\0\0\0", false, this.gameObject);

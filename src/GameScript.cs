@@ -66,7 +66,7 @@ public class GameScript : MonoBehaviour
 		GlobalObjects globalObjects = SceneFlow.GetGlobalObjects();
 		// Game logic stops while a global message is showing.
 		if (globalObjects != null
-			&& globalObjects.CurrentMesage != GlobalObjects.Messages.Nothing)
+			&& globalObjects.CurrentMesage != GlobalObjects.MessageType.Nothing)
 		{
 			return;
 		}

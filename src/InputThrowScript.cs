@@ -122,7 +122,7 @@ public class InputThrowScript : MonoBehaviour
 		GlobalObjects global = SceneFlow.GetGlobalObjects();
 		// While any global message is pending, input, ball spin, gauge resizing and tweens are all
 		// frozen for that frame.
-		if(global != null && global.CurrentMesage != GlobalObjects.Message.None)
+		if(global != null && global.CurrentMesage != GlobalObjects.MessageType.Nothing)
 		{
 			return;
 		}

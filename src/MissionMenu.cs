@@ -412,7 +412,7 @@ public class MissionMenu : MonoBehaviour {
 				if(GlobalScript.Instance.personalInfo.ticket < missionInfo.ticket)
 				{
 					GlobalObjects globalObjects = SceneFlow.GetGlobalObjects();
-					if(globalObjects && globalObjects.CurrentMesage == GlobalObjects.MessageType.none)
+					if(globalObjects && globalObjects.CurrentMesage == GlobalObjects.MessageType.Nothing)
 					{
 						globalObjects.ShowMessageBox(GlobalObjects.MessageType.ConfirmOKMessage, "票不足", false, null);
 					}

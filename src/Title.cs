@@ -46,14 +46,14 @@ public class Title : MonoBehaviour
 		GlobalObjects globalObjects = SceneFlow.GetGlobalObjects();
 		if(globalObjects != null){
 			// The back key is only checked with no message box open and before the start tap.
-			if(globalObjects.CurrentMesage == GlobalObjects.MessageType.NoneMessage && this.startFlag == false){
+			if(globalObjects.CurrentMesage == GlobalObjects.MessageType.Nothing && this.startFlag == false){
 				if(GlobalScript.IsAndroidBackKey()){
 					globalObjects.ShowMessageBox(GlobalObjects.MessageType.ConfirmOKCancelMessage, "\u7ED3\u675F\u6E38\u620F\u5417\uFF1F\0\0\0\0\0", true, this.gameObject);
 				}
 			}
 			// The UI root is hidden while any message box is shown, and the rest of the frame is
 			// skipped so taps don't start the game.
-			if(globalObjects.CurrentMesage == GlobalObjects.MessageType.NoneMessage){
+			if(globalObjects.CurrentMesage == GlobalObjects.MessageType.Nothing){
 				if(this.uiRoot.gameObject.activeInHierarchy == false){
 					this.uiRoot.gameObject.SetActive(true);
 				}
