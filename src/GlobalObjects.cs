@@ -346,6 +346,7 @@ public class GlobalObjects : MonoBehaviour
 
 	public void ShowStarReward(string text)
 	{
+		starRewardQueueList.Add(text);
 	}
 
 	// ButtonSupportから値が来た
