@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one static world, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of every test: a clean engine, saved prefs in a file of the test's own, and small helpers
+/// that build what a scene would hold.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly string prefsPath = Path.Combine(Path.GetTempPath(), "bowl-prefs-" + Guid.NewGuid().ToString("N") + ".json");
+	/// <summary>Scene builders by scene name; the scene loader calls them and records each load.</summary>
+	protected readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+	protected readonly List<string> loaded = new List<string>();
+
+	protected GameTest()
+	{
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		EngineHost.Reset();
+		EngineHost.PlayerPrefsPath = prefsPath;
+		EngineHost.SeedRandom(1);
+		EngineHost.SceneLoader = LoadScene;
+		scenes["GlobalObjects"] = () => BuildGlobalObjects();
+	}
+
+	public void Dispose()
+	{
+		EngineHost.Reset();
+		File.Delete(prefsPath);
+	}
+
+	void LoadScene(string name)
+	{
+		loaded.Add(name);
+		Action build;
+		if(scenes.TryGetValue(name, out build)) {
+			build();
+		}
+	}
+
+	/// <summary>Steps frames at 1/60 s.</summary>
+	protected static void Steps(int frames)
+	{
+		for(int i = 0; i < frames; i++) {
+			EngineHost.Step();
+		}
+	}
+
+	/// <summary>A game restart: the engine forgets everything but the saved prefs file.</summary>
+	protected void Restart()
+	{
+		EngineHost.Reset();
+		EngineHost.PlayerPrefsPath = prefsPath;
+		EngineHost.SceneLoader = LoadScene;
+	}
+
+	protected static GameObject Make(string name, GameObject parent = null, string tag = null)
+	{
+		GameObject obj = new GameObject(name);
+		if(parent != null) {
+			obj.transform.parent = parent.transform;
+		}
+		if(tag != null) {
+			obj.tag = tag;
+		}
+		return obj;
+	}
+
+	protected static T Make<T>(string name, GameObject parent = null) where T : Component
+	{
+		return Make(name, parent).AddComponent<T>();
+	}
+
+	/// <summary>A button as NGUI holds it: ButtonSuport hands its clicks to the UI Root above.</summary>
+	protected static GameObject Button(string name, GameObject parent)
+	{
+		return Make<ButtonSuport>(name, parent).gameObject;
+	}
+
+	/// <summary>A press on a button, as NGUI reports it.</summary>
+	protected static void Click(GameObject button)
+	{
+		button.SendMessage("OnClick");
+	}
+
+	protected static void AssertNoErrors()
+	{
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	/// <summary>
+	/// The GlobalObjects scene: the message box (message label, OK/Cancel and OK-only buttons), the
+	/// star reward panel and the effect UI with its fade sprite and now-loading label.
+	/// </summary>
+	protected static GlobalObjects BuildGlobalObjects()
+	{
+		GameObject root = Make("GlobalObjects", null, "Scene Root");
+		GlobalObjects global = root.AddComponent<GlobalObjects>();
+
+		global.confirmMessage = Make("Confirm Message", root);
+		Make<UILabel>("Message Label", global.confirmMessage);
+		global.okCancelObject = Make("OK Cancel", global.confirmMessage);
+		Button("OK Button", global.okCancelObject);
+		Button("Cancel Button", global.okCancelObject);
+		global.okOnlyObject = Make("OK Only", global.confirmMessage);
+		Button("OK Button", global.okOnlyObject);
+		global.confirmMessage.SetActive(false);
+
+		global.starRewardUI = Make("Star Reward Panel", root);
+		GameObject offset = Make("Offset", global.starRewardUI);
+		Make<UILabel>("Star Reward Label", offset);
+		global.starRewardUI.SetActive(false);
+
+		EffectUI effectUI = Make<EffectUI>("Effect UI Root (2D)", root);
+		global.effectUIObject = effectUI.gameObject;
+		effectUI.fadeSprite = Make<UISprite>("Fade Sprite", effectUI.gameObject);
+		effectUI.nowloadingLabel = Make<UILabel>("Now Loading Label", effectUI.gameObject);
+		effectUI.nowloadingLabel.enabled = false;
+		return global;
+	}
+}
