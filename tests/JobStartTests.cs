@@ -7,13 +7,20 @@ public class JobStartTests : GameTest
 	public void FirstLoadsGlobalObjectsThenTheLogoThenTitleAfterTheLogoTime()
 	{
 		float logoLoadedAt = -1;
-		scenes["LogoScreen"] = () => { logoLoadedAt = Time.time; Make<LogoScreen>("LogoScreen"); };
+		Material logo = new Material();
+		scenes["LogoScreen"] = () => {
+			logoLoadedAt = Time.time;
+			Make<LogoScreen>("LogoScreen").logoMaterial = logo;
+		};
 		scenes["Title"] = () => Assert.InRange(Time.time - logoLoadedAt, 2.88f, 2.88f + 2f / 60f);
 		Make<First>("First");
 
-		Steps(200);
+		Steps(30);
+		Assert.Equal(1f, logo.color.a);
+		Steps(170);
 
 		Assert.Equal(new[] { "GlobalObjects", "LogoScreen", "Title" }, loaded);
+		Assert.Equal(0f, logo.color.a);
 		Assert.NotNull(SceneFlow.GetGlobalObjects());
 		AssertNoErrors();
 	}
