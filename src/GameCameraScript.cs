@@ -317,12 +317,14 @@ public class GameCameraScript : MonoBehaviour
 	{
 		// Starting a recording clears old samples; stopping it stores the live pose for
 		// ReplayResume to restore.
+		memoryFlag	= flag;
 		if(flag){
 			replayDatas.Clear();
 		}
 		else{
 			resumeReplayData.position	= transform.localPosition;
 			resumeReplayData.rotation	= transform.localRotation;
+			replayFlag	= true;
 		}
 	}
 	public void SetReplayMemoryStop()
