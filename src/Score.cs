@@ -349,11 +349,6 @@ public class Score
 		{
 			bonusBalls = 1;
 		}
-		// A last frame without the final frame's bonus balls counts its own pins only.
-		if (index == lastFrameNumber - 1)
-		{
-			bonusBalls = 0;
-		}
 		for (int i = index + 1; i < lastFrameNumber && bonusBalls > 0; ++i)
 		{
 			FrameScore next = framesScore[i];
@@ -364,7 +359,9 @@ public class Score
 				bonusBalls--;
 			}
 		}
-		if (bonusBalls > 0)
+		// Without the final frame's bonus balls, the balls missing once the last frame is thrown
+		// never come: the frame counts those it has.
+		if (bonusBalls > 0 && !framesScore[lastFrameNumber - 1].throwed)
 		{
 			return -1;
 		}
