@@ -835,8 +835,8 @@ public class GameScript : MonoBehaviour
 			case 3://狙いのピンしか残ってない
 				for (int i = 0; i < 10; ++i)
 				{
-					// Bit i of clearPins marks pin i as one that must still be standing; every
-					// other pin must be down. Any mismatch ends the mission as failed.
+					// Bit i of clearPins (a "0" in the mission data) marks pin i as one that must be
+					// down; every other pin must still stand. Any mismatch ends the mission as failed.
 					if ((missionInfo.clearPins & (1 << i)) == 0)
 					{
 						if (pinsScript.IsFallPin(i))
@@ -975,6 +975,10 @@ public class GameScript : MonoBehaviour
 				}
 				break;
 			case 7:// 完全終局
+				if (score.framesScore[score.currentFrame].throwed == false)
+				{
+					break;
+				}
 				if (!score.IsNowDutchMan())
 				{
 					return true;
