@@ -225,7 +225,7 @@ public class FrameScore
 				if(fall[0] == 10 && fall[1] != 10)
 				{
 					// 1投目で全て倒して、2投目は全て倒せなかったとき.
-					split[0] = splitFlag;
+					split[1] = splitFlag;
 				}else
 				if(fall[0] != 10 && fall[0] + fall[1] == 10)
 				{

@@ -207,8 +207,9 @@ public class Score
 	public bool IsSplited()
 	{
 		FrameScore frame = framesScore[currentFrame];
-		// FrameScore keeps the split of a rack's first ball in split[0], in the final frame too.
-		return !frame.IsFirstThrowed() && frame.split[0];
+		// 2投目なら、そのラックの1投目のスプリット
+		int index = frame.GetThrowCount() - 2;
+		return !frame.IsFirstThrowed() && index >= 0 && frame.split[index];
 	}
 
 	/**
