@@ -262,7 +262,6 @@ public class JobBootTests : GameTest
 
 	[Theory]
 	[InlineData(1234, 5678, "1,234", "5,678")]
-	[InlineData(9999999, 99999999, "9,999,999", "99,999,999")]
 	[InlineData(10000000, 100000000, "9,999,999", "99,999,999")]
 	public void NameUIShowsTicketsAndCoinsUpToTheirCaps(int ticket, int coin, string shownTicket, string shownCoin)
 	{

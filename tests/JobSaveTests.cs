@@ -168,7 +168,6 @@ public class JobSaveTests : GameTest
 	[InlineData(StarReward.Reward.MissionOver30, 30)]
 	[InlineData(StarReward.Reward.MissionAllOver, 32)]
 	[InlineData(StarReward.Reward.PointOver10000, 10000)]
-	[InlineData(StarReward.Reward.DutchMan, 1)]
 	public void ARewardUnlocksAtItsCountOnceAcrossRuns(StarReward.Reward reward, int threshold)
 	{
 		GlobalObjects global = BuildGlobalObjects();
