@@ -113,11 +113,11 @@ namespace UnityEngine
 	// console and kept in EngineHost.Errors, and the caller goes on, as in the engine.
 	internal static class Messages
 	{
-		static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> found = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
+		static readonly Dictionary<(Type, string), MethodInfo> found = new Dictionary<(Type, string), MethodInfo>();
 
 		static MethodInfo Find(Type type, string name)
 		{
-			KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, name);
+			(Type, string) key = (type, name);
 			MethodInfo method;
 			if(found.TryGetValue(key, out method))
 			{
