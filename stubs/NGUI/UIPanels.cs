@@ -30,15 +30,14 @@ public class UIDraggablePanel : MonoBehaviour {
 }
 
 /// <summary>
-/// Eases the panel toward target each frame, by strength per second, and disables itself there.
+/// Eases the panel toward target each frame, a tenth of the way per hundredth of a second, and disables itself there.
 /// </summary>
 public class SpringPanel : MonoBehaviour {
 	public Vector3 target;
-	public float strength = 10.0f;
 
 	void Update () {
 		Vector3 before = transform.localPosition;
-		Vector3 after = Vector3.Lerp(before, target, Mathf.Clamp01(strength * Time.deltaTime));
+		Vector3 after = Vector3.Lerp(before, target, Mathf.Clamp01(10.0f * Time.deltaTime));
 		if((target - after).sqrMagnitude < 0.0001f){
 			after = target;
 			enabled = false;

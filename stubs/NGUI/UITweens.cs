@@ -6,7 +6,6 @@ using AnimationOrTween;
 public abstract class UITweener : MonoBehaviour {
 	public enum Style {
 		Once,
-		Loop,
 		PingPong,
 	}
 
@@ -48,13 +47,7 @@ public abstract class UITweener : MonoBehaviour {
 
 		float step = (duration > 0.0f) ? delta / duration : 1.0f;
 		mFactor += mForward ? step : -step;
-		if(style == Style.Loop){
-			if(mFactor > 1.0f){
-				mFactor -= 1.0f;
-			}else if(mFactor < 0.0f){
-				mFactor += 1.0f;
-			}
-		}else if(style == Style.PingPong){
+		if(style == Style.PingPong){
 			if(mFactor > 1.0f){
 				mFactor = 2.0f - mFactor;
 				mForward = false;

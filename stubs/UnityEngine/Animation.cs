@@ -16,17 +16,10 @@ namespace UnityEngine
 		PlayNow = 2
 	}
 
-	public class AnimationClip : Object
-	{
-	}
-
 	// One layer: a single clip plays at a time, queued clips follow it in order.
 	public class Animation : Behaviour
 	{
 		internal static readonly Dictionary<string, float> clipLengths = new Dictionary<string, float>();
-
-		// The default clip, played by Play().
-		public AnimationClip clip;
 
 		string playing;
 		float time;
@@ -39,12 +32,9 @@ namespace UnityEngine
 			return playing == name;
 		}
 
+		// Plays the default clip, which comes with the art: none here, so nothing plays.
 		public void Play()
 		{
-			if(clip != null)
-			{
-				Play(clip.name);
-			}
 		}
 
 		// Stops the others and clears the queue; a clip already playing goes on without rewinding.

@@ -59,11 +59,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void SetMousePosition(Vector3 position)
-		{
-			Input.mousePosition = position;
-		}
-
 		// Buttons ("Fire1"), keys and axes ("Horizontal") stay as set until set again.
 		public static void SetButton(string buttonName, bool pressed)
 		{
@@ -104,14 +99,6 @@ namespace UnityEngine
 				((GameObject)obj).isAsset = true;
 			}
 			Resources.registered[path] = obj;
-		}
-
-		// A TextAsset holding this text, for Resources.Load(path).
-		public static TextAsset RegisterText(string path, string text)
-		{
-			TextAsset asset = new TextAsset(Path.GetFileName(path), text);
-			RegisterResource(path, asset);
-			return asset;
 		}
 
 		// A prefab that a scene field refers to: a GameObject outside the scene (see RegisterResource).

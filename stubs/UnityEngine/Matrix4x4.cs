@@ -8,7 +8,7 @@ namespace UnityEngine
 		public float m20, m21, m22, m23;
 		public float m30, m31, m32, m33;
 
-		public float this[int row, int column]
+		float this[int row, int column]
 		{
 			get
 			{
@@ -42,63 +42,6 @@ namespace UnityEngine
 			m.m20 = 2f * (x * z - y * w) * s.x; m.m21 = 2f * (y * z + x * w) * s.y; m.m22 = (1f - 2f * (x * x + y * y)) * s.z; m.m23 = pos.z;
 			m.m33 = 1f;
 			return m;
-		}
-
-		// Gauss-Jordan with partial pivoting; a singular matrix gives zero.
-		public Matrix4x4 inverse
-		{
-			get
-			{
-				double[,] a = new double[4, 8];
-				for(int r = 0; r < 4; r++)
-				{
-					for(int c = 0; c < 4; c++)
-					{
-						a[r, c] = this[r, c];
-					}
-					a[r, r + 4] = 1.0;
-				}
-				for(int c = 0; c < 4; c++)
-				{
-					int p = c;
-					for(int r = c + 1; r < 4; r++)
-					{
-						if(System.Math.Abs(a[r, c]) > System.Math.Abs(a[p, c])) p = r;
-					}
-					if(System.Math.Abs(a[p, c]) < 1e-12) return new Matrix4x4();
-					for(int k = 0; k < 8; k++)
-					{
-						double t = a[c, k]; a[c, k] = a[p, k]; a[p, k] = t;
-					}
-					double d = a[c, c];
-					for(int k = 0; k < 8; k++) a[c, k] /= d;
-					for(int r = 0; r < 4; r++)
-					{
-						if(r == c) continue;
-						double f = a[r, c];
-						for(int k = 0; k < 8; k++) a[r, k] -= f * a[c, k];
-					}
-				}
-				Matrix4x4 m = new Matrix4x4();
-				for(int r = 0; r < 4; r++)
-				{
-					for(int c = 0; c < 4; c++)
-					{
-						m[r, c] = (float)a[r, c + 4];
-					}
-				}
-				return m;
-			}
-		}
-
-		public Vector3 MultiplyPoint3x4(Vector3 p)
-		{
-			return this * new Vector4(p.x, p.y, p.z, 1f);
-		}
-
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			return this * new Vector4(v.x, v.y, v.z, 0f);
 		}
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)

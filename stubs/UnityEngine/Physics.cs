@@ -7,9 +7,7 @@ namespace UnityEngine
 {
 	public enum ForceMode
 	{
-		Force = 0,
 		Impulse = 1,
-		VelocityChange = 2,
 		Acceleration = 5
 	}
 
@@ -32,20 +30,13 @@ namespace UnityEngine
 
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
-			switch(mode)
+			if(mode == ForceMode.Acceleration)
 			{
-			case ForceMode.Force:
-				velocity += force / mass * Time.fixedDeltaTime;
-				break;
-			case ForceMode.Acceleration:
 				velocity += force * Time.fixedDeltaTime;
-				break;
-			case ForceMode.Impulse:
+			}
+			else
+			{
 				velocity += force / mass;
-				break;
-			default:
-				velocity += force;
-				break;
 			}
 		}
 
@@ -90,15 +81,13 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
 
 		internal override bool Hit(Vector3 origin, Vector3 direction, out float distance)
 		{
 			// In the box's own space the ray keeps its parameter, so the hit distance stays the world one.
-			Matrix4x4 m = transform.localToWorldMatrix.inverse;
-			Vector3 o = m.MultiplyPoint3x4(origin) - center;
-			Vector3 d = m.MultiplyVector(direction);
+			Vector3 o = transform.InverseTransformPoint(origin);
+			Vector3 d = transform.InverseTransformPoint(origin + direction) - o;
 			float near = float.NegativeInfinity, far = float.PositiveInfinity;
 			distance = 0f;
 			if(!Slab(o.x, d.x, size.x, ref near, ref far) || !Slab(o.y, d.y, size.y, ref near, ref far) || !Slab(o.z, d.z, size.z, ref near, ref far) || near < 0f)
@@ -125,7 +114,6 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 
 		internal override bool Hit(Vector3 origin, Vector3 direction, out float distance)
@@ -134,7 +122,7 @@ namespace UnityEngine
 			Matrix4x4 m = transform.localToWorldMatrix;
 			float scale = Math.Max(new Vector3(m.m00, m.m10, m.m20).magnitude, Math.Max(new Vector3(m.m01, m.m11, m.m21).magnitude, new Vector3(m.m02, m.m12, m.m22).magnitude));
 			float r = radius * scale;
-			Vector3 oc = origin - m.MultiplyPoint3x4(center);
+			Vector3 oc = origin - transform.position;
 			float b = Vector3.Dot(oc, direction);
 			float q = oc.sqrMagnitude - r * r;
 			float disc = b * b - q;
@@ -180,8 +168,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
-		public float distance;
 
 		public Transform transform { get { return collider.transform; } }
 	}
@@ -199,7 +185,7 @@ namespace UnityEngine
 				float t;
 				if(c.enabled && c.Hit(origin, d, out t) && t <= distance)
 				{
-					hits.Add(new RaycastHit { collider = c, point = origin + d * t, distance = t });
+					hits.Add(new RaycastHit { collider = c });
 				}
 			}
 			return hits.ToArray();
