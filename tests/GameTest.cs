@@ -52,6 +52,28 @@ public abstract class GameTest : IDisposable
 		}
 	}
 
+	/// <summary>A tap: Fire1 down for one frame.</summary>
+	protected static void Tap()
+	{
+		EngineHost.SetButton("Fire1", true);
+		EngineHost.Step();
+		EngineHost.SetButton("Fire1", false);
+	}
+
+	/// <summary>
+	/// Frames of dt (the game's waits are seconds long) until done; tapping holds Fire1 down every
+	/// other frame, to cut reactions short.
+	/// </summary>
+	protected static void StepUntil(Func<bool> done, float dt = 0.1f, bool tapping = false)
+	{
+		for(int i = 0; !done(); i++) {
+			Assert.True(i < 3000, "timed out " + string.Join("\n", EngineHost.Errors));
+			EngineHost.SetButton("Fire1", tapping && i % 2 == 0);
+			EngineHost.Step(dt);
+		}
+		EngineHost.SetButton("Fire1", false);
+	}
+
 	/// <summary>A game restart: the engine forgets everything but the saved prefs file.</summary>
 	protected void Restart()
 	{
@@ -75,6 +97,15 @@ public abstract class GameTest : IDisposable
 	protected static T Make<T>(string name, GameObject parent = null) where T : Component
 	{
 		return Make(name, parent).AddComponent<T>();
+	}
+
+	protected static GameObject Prefab(string name, params Type[] components)
+	{
+		GameObject prefab = EngineHost.NewPrefab(name);
+		foreach(Type type in components) {
+			prefab.AddComponent(type);
+		}
+		return prefab;
 	}
 
 	/// <summary>A button as NGUI holds it: ButtonSuport hands its clicks to the UI Root above.</summary>
@@ -123,5 +154,44 @@ public abstract class GameTest : IDisposable
 		effectUI.nowloadingLabel = Make<UILabel>("Now Loading Label", effectUI.gameObject);
 		effectUI.nowloadingLabel.enabled = false;
 		return global;
+	}
+
+	/// <summary>
+	/// The GameMatch scene as the match scripts look it up: the Players and Stage parents, the lane's
+	/// replay area, gutter and goal, the pins down the lane with their prefabs, the game camera, the
+	/// gauge panel, and the MatchMaker's GameScript with the guide and the player and ball prefabs.
+	/// The stage introduction loops until a tap; the throw-wait camera clip then ends it.
+	/// </summary>
+	protected static GameScript BuildMatchScene(int stageIndex = 0)
+	{
+		GameObject root = Make("GameMatch", null, "Scene Root");
+		Make("Players", root);
+		Make("Stage", root);
+		foreach(string area in new[] { "ReplayArea_collision", "Garter_collision", "Goal_collision" }) {
+			Make<BoxCollider>(area, root);
+		}
+		GameObject pins = Make("Pins", root);
+		pins.transform.localPosition = new Vector3(0f, 0f, -18f);
+		Make("Replay", pins);
+		PinsScript pinsScript = pins.AddComponent<PinsScript>();
+		pinsScript.pinPrefab = Prefab("pin", typeof(PinScript), typeof(Rigidbody), typeof(AudioSource), typeof(BoxCollider));
+		Make<Rigidbody>("head", pinsScript.pinPrefab).transform.localPosition = new Vector3(0f, 0.32f, 0f);
+		pinsScript.replayPinPrefab = Prefab("replay pin");
+
+		GameObject camera = Make("Game Camera", Make("Camera Pivot", root));
+		camera.AddComponent<Camera>();
+		camera.AddComponent<Animation>();
+		camera.AddComponent<GameCameraScript>();
+		Make("Panel", Make("Anchor", Make("Camera", Make("Gauge UI Root (3D)", root))));
+		EngineHost.SetClipLength("StageIntroduction0" + (stageIndex + 1), float.PositiveInfinity);
+		EngineHost.SetClipLength("ThrowWaitStartCamera", 1f);
+
+		GameScript game = Make<GameScript>("MatchMaker", root);
+		game.pinsObject = pins;
+		game.guideObject = Make("Guide", root);
+		game.playerPrefab = Prefab("Player", typeof(PlayerScript), typeof(Animation), typeof(AudioSource));
+		Make("Skl_R_hand", Make("Skl_waist", Make("Skl_root", game.playerPrefab)));
+		game.ballPrefab = Prefab("ball", typeof(BallScript), typeof(Rigidbody), typeof(AudioSource), typeof(SphereCollider));
+		return game;
 	}
 }

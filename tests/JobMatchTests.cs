@@ -10,54 +10,7 @@ public class JobMatchTests : GameTest
 
 	public JobMatchTests()
 	{
-		scenes["GameMatch"] = BuildMatch;
-		// The stage introduction loops until a tap; the throw-wait camera clip then ends it.
-		EngineHost.SetClipLength("StageIntroduction01", float.PositiveInfinity);
-		EngineHost.SetClipLength("ThrowWaitStartCamera", 1f);
-	}
-
-	static GameObject Prefab(string name, params Type[] components)
-	{
-		GameObject prefab = EngineHost.NewPrefab(name);
-		foreach(Type type in components) {
-			prefab.AddComponent(type);
-		}
-		return prefab;
-	}
-
-	/// <summary>
-	/// The GameMatch scene: players, stage and pins roots, the game camera, the gauge panel, the guide and
-	/// the MatchMaker's GameScript with its prefabs; the stage prefab holds the lane's trigger areas.
-	/// </summary>
-	void BuildMatch()
-	{
-		GameObject stage = Prefab("Stage000");
-		Make<BoxCollider>("ReplayArea_collision", stage);
-		Make<BoxCollider>("Goal_collision", stage);
-		EngineHost.RegisterResource("Stages/Stage000", stage);
-
-		GameObject root = Make("GameMatch");
-		Make("Players", root);
-		Make("Stage", root);
-		GameObject pins = Make("Pins", root);
-		pins.transform.localPosition = new Vector3(0f, 0f, -18f);
-		Make("Replay", pins);
-		PinsScript pinsScript = pins.AddComponent<PinsScript>();
-		pinsScript.pinPrefab = Prefab("pin", typeof(PinScript), typeof(Rigidbody), typeof(AudioSource), typeof(BoxCollider));
-		Make<Rigidbody>("head", pinsScript.pinPrefab).transform.localPosition = new Vector3(0f, 0.32f, 0f);
-		pinsScript.replayPinPrefab = Prefab("pin");
-
-		GameObject gameCamera = Make("Game Camera", Make("Camera Pivot", root));
-		gameCamera.AddComponent<Camera>();
-		gameCamera.AddComponent<Animation>();
-		gameCamera.AddComponent<GameCameraScript>();
-		Make("Panel", Make("Anchor", Make("Camera", Make("Gauge UI Root (3D)", root))));
-
-		GameScript game = Make<GameScript>("MatchMaker", root);
-		game.pinsObject = pins;
-		game.guideObject = Make("Guide", root);
-		game.ballPrefab = Prefab("ball", typeof(BallScript), typeof(Rigidbody), typeof(AudioSource), typeof(SphereCollider));
-		root.AddComponent<GameMatch>();
+		scenes["GameMatch"] = () => BuildMatchScene().transform.parent.gameObject.AddComponent<GameMatch>();
 	}
 
 	/// <summary>
@@ -87,7 +40,7 @@ public class JobMatchTests : GameTest
 
 		Application.LoadLevel("GameMatch");
 		Steps(1);
-		Press();
+		Tap();
 		return GameObject.Find("MatchMaker").GetComponent<GameScript>();
 	}
 
@@ -101,27 +54,12 @@ public class JobMatchTests : GameTest
 		return player.state == PlayerInfo.State.InputThrow && player.inputThrow.state == InputThrowScript.State.Position;
 	}
 
-	static void Press()
-	{
-		EngineHost.SetButton("Fire1", true);
-		Steps(1);
-		EngineHost.SetButton("Fire1", false);
-	}
-
 	/// <summary>Waits run at 10 frames a second (the game counts its waits in deltaTime).</summary>
 	static void Wait(int tenths)
 	{
 		for(int i = 0; i < tenths; i++) {
 			EngineHost.Step(0.1f);
 		}
-	}
-
-	static void StepUntil(Func<bool> done)
-	{
-		for(int i = 0; i < 1000 && !done(); i++) {
-			Wait(1);
-		}
-		Assert.True(done());
 	}
 
 	static GameObject Pin(int index)
@@ -141,11 +79,11 @@ public class JobMatchTests : GameTest
 	/// <summary>Taps in the position, stops the power gauge after 25 frames, then the spin gauge.</summary>
 	static void Aim()
 	{
-		Press();
+		Tap();
 		Steps(25);
-		Press();
+		Tap();
 		Steps(10);
-		Press();
+		Tap();
 	}
 
 	/// <summary>

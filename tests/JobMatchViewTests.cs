@@ -30,43 +30,14 @@ public class JobMatchViewTests : GameTest
 		matchInfo.playerAI[0] = true;
 		matchInfo.playerAnger[0] = true;
 		matchInfo.stageIndex = stageIndex;
-		EngineHost.SetClipLength("StageIntroduction0" + (stageIndex + 1), float.PositiveInfinity);
-		EngineHost.SetClipLength("ThrowWaitStartCamera", 1f);
 		EngineHost.SetClipLength("ThrowWaitCamera", float.PositiveInfinity);
+		game = BuildMatchScene(stageIndex);
 
-		GameObject root = Make("GameMatch", null, "Scene Root");
-		GameObject player = Make("Player0", Make("Players", root));
-		player.AddComponent<Animation>();
-		player.AddComponent<AudioSource>();
-		player.AddComponent<PlayerScript>();
-		Make("Skl_R_hand", Make("Skl_waist", Make("Skl_root", player)));
-
-		GameObject pins = Make("Pins", root);
-		Make("Replay", pins);
-		PinsScript pinsScript = pins.AddComponent<PinsScript>();
-		pinsScript.pinPrefab = EngineHost.NewPrefab("pin");
-		pinsScript.pinPrefab.AddComponent<Rigidbody>();
-		pinsScript.pinPrefab.AddComponent<AudioSource>();
-		pinsScript.pinPrefab.AddComponent<BoxCollider>();
-		pinsScript.pinPrefab.AddComponent<PinScript>();
-		Make("head", pinsScript.pinPrefab).AddComponent<Rigidbody>();
-		pinsScript.replayPinPrefab = EngineHost.NewPrefab("replay pin");
-
-		GameObject cameras = Make("Cameras", root);
-		gameCamera = Make("Game Camera", Make("Camera Base", cameras)).AddComponent<GameCameraScript>();
-		gameCamera.gameObject.AddComponent<Animation>();
-		CamerasScript camerasScript = cameras.AddComponent<CamerasScript>();
-		camerasScript.gameCamera = gameCamera.gameObject.AddComponent<Camera>();
-		camerasScript.pinsCamera = pinsCamera = Make<Camera>("Pins Camera", cameras);
-		camerasScript.playerCamera = Make<Camera>("Player Camera", Make("Player Camera Base", cameras));
-
-		game = Make<GameScript>("MatchMaker", root);
-		game.pinsObject = pins;
-		game.guideObject = Make("Guide", root);
-		game.ballPrefab = EngineHost.NewPrefab("ball");
-		game.ballPrefab.AddComponent<Rigidbody>();
-		game.ballPrefab.AddComponent<AudioSource>();
-		game.ballPrefab.AddComponent<BallScript>();
+		gameCamera = GameObject.Find("Game Camera").GetComponent<GameCameraScript>();
+		CamerasScript cameras = Make<CamerasScript>("Cameras", game.transform.parent.gameObject);
+		cameras.gameCamera = gameCamera.camera;
+		cameras.pinsCamera = pinsCamera = Make<Camera>("Pins Camera", cameras.gameObject);
+		cameras.playerCamera = Make<Camera>("Player Camera", Make("Player Camera Base", cameras.gameObject));
 
 		GameObject uiRoot = Make("GameMatchUI", null, "Scene Root");
 		uiCamera = Make<Camera>("Camera", uiRoot);
@@ -89,21 +60,6 @@ public class JobMatchViewTests : GameTest
 		Button("Resume Button", menu.gameObject);
 		Button("Exit Button", menu.gameObject);
 		menu.gameObject.SetActive(false);
-	}
-
-	static void Tap()
-	{
-		EngineHost.SetButton("Fire1", true);
-		EngineHost.Step();
-		EngineHost.SetButton("Fire1", false);
-	}
-
-	static void Until(Func<bool> done)
-	{
-		for(int i = 0; i < 1000 && !done(); i++) {
-			EngineHost.Step();
-		}
-		Assert.True(done());
 	}
 
 	static void BackKey()
@@ -132,14 +88,14 @@ public class JobMatchViewTests : GameTest
 	{
 		Steps(60);
 		Tap();
-		Until(() => Player.state == PlayerInfo.State.PlayerThrowAnimation);
+		StepUntil(() => Player.state == PlayerInfo.State.PlayerThrowAnimation);
 		Player.playerObject.SendMessage("ThrowNow");
 		EngineHost.Step();
 	}
 
 	static void Report(GameObject target, string message, string colliderName)
 	{
-		target.SendMessage(message, Make<BoxCollider>(colliderName));
+		target.SendMessage(message, GameObject.Find(colliderName).collider);
 	}
 
 	[Fact]
@@ -153,7 +109,7 @@ public class JobMatchViewTests : GameTest
 		float speedZ = Player.ballObject.rigidbody.velocity.z;
 		Steps(30);
 		Report(Player.ballObject, "OnTriggerEnter", "Goal_collision");
-		Until(() => Player.state == PlayerInfo.State.Replay);
+		StepUntil(() => Player.state == PlayerInfo.State.Replay);
 		Vector3 ballAtEnd = Ball.localPosition, cameraAtEnd = gameCamera.transform.localPosition;
 
 		EngineHost.Step();
@@ -183,7 +139,7 @@ public class JobMatchViewTests : GameTest
 		PlayIntroAndStartTheThrow();
 		Report(Player.ballObject, "OnTriggerEnter", "ReplayArea_collision");
 		Report(Player.ballObject, "OnTriggerEnter", "Goal_collision");
-		Until(() => Player.state == PlayerInfo.State.Replay);
+		StepUntil(() => Player.state == PlayerInfo.State.Replay);
 		Steps(295);
 		Assert.Equal(PlayerInfo.State.Replay, Player.state);
 		Steps(10);
@@ -205,7 +161,7 @@ public class JobMatchViewTests : GameTest
 		} else {
 			Player.ballObject.rigidbody.velocity = Vector3.zero;
 		}
-		Until(() => Player.state != PlayerInfo.State.Throw);
+		StepUntil(() => Player.state != PlayerInfo.State.Throw);
 		Assert.Equal(PlayerInfo.State.ThrowEnd, Player.state);
 		Steps(40);
 		Assert.NotEqual(PlayerInfo.State.Replay, Player.state);
@@ -224,7 +180,7 @@ public class JobMatchViewTests : GameTest
 
 		Tap();
 		Assert.True(gameCamera.IsStageIntroduction());
-		Until(() => !gameCamera.IsStageIntroduction());
+		StepUntil(() => !gameCamera.IsStageIntroduction());
 		Assert.True(gameCamera.animation.IsPlaying("ThrowWaitStartCamera"));
 		Steps(2);
 		Assert.True(uiCamera.enabled);
@@ -232,7 +188,7 @@ public class JobMatchViewTests : GameTest
 		Assert.True(pinsCamera.gameObject.activeSelf);
 		Assert.Equal(0.45f, pinsCamera.rect.height, 4);
 
-		Until(() => Player.state == PlayerInfo.State.PlayerThrowAnimation);
+		StepUntil(() => Player.state == PlayerInfo.State.PlayerThrowAnimation);
 		EngineHost.Step();
 		Assert.True(gameCamera.animation.IsPlaying("ThrowingCamera"));
 		float cameraZ = gameCamera.transform.localPosition.z;
@@ -246,7 +202,7 @@ public class JobMatchViewTests : GameTest
 		foreach(PinScript pin in UnityEngine.Object.FindObjectsOfType(typeof(PinScript))) {
 			pin.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
 		}
-		Until(() => Player.state == PlayerInfo.State.ThrowReaction);
+		StepUntil(() => Player.state == PlayerInfo.State.ThrowReaction);
 		EngineHost.Step();
 		Assert.True(gameCamera.animation.IsPlaying("ReactionCamera"));
 		Assert.False(pinsCamera.gameObject.activeSelf);
@@ -320,7 +276,7 @@ public class JobMatchViewTests : GameTest
 		Click(Child(global.okCancelObject.transform, "OK Button"));
 		EngineHost.Step();
 		Assert.Empty(loaded);
-		Until(() => loaded.Count > 0);
+		StepUntil(() => loaded.Count > 0);
 		Assert.Equal(new[] { "HomeMenu" }, loaded);
 		Assert.Null(GameObject.Find("MatchMaker"));
 		Assert.NotNull(SceneFlow.GetGlobalObjects());

@@ -30,45 +30,16 @@ public class JobMissionResultTests : GameTest
 		menu.p1SelectMenu.rightButtonObject = Make("Right Button", menus);
 	}
 
-	/// <summary>
-	/// The GameMatch scene: players, stage, pins, game camera, gauge panel, the throw guide and the
-	/// goal collider; the chosen character comes under Transfer Objects as the character pick leaves it.
-	/// </summary>
+	/// <summary>The GameMatch scene, loaded as the character pick leaves it: under Transfer Objects.</summary>
 	static void BuildMatch()
 	{
+		GameScript game = BuildMatchScene();
 		if(GameObject.Find("/Transfer Objects/Players") == null) {
-			GameObject player = Make("Player0", Make("Players", Make("Transfer Objects")));
-			player.AddComponent<Animation>();
-			player.AddComponent<PlayerScript>();
-			Make("Skl_R_hand", Make("Skl_waist", Make("Skl_root", player)));
+			GameObject player = (GameObject)UnityEngine.Object.Instantiate(game.playerPrefab);
+			player.name = "Player0";
+			player.transform.parent = Make("Players", Make("Transfer Objects")).transform;
 		}
-		GameObject root = Make("GameMatch");
-		Make("Players", root);
-		Make("Stage", root);
-		Make<BoxCollider>("Goal_collision", root);
-		PinsScript pins = Make<PinsScript>("Pins", root);
-		Make("Replay", pins.gameObject);
-		pins.pinPrefab = EngineHost.NewPrefab("pin");
-		pins.pinPrefab.AddComponent<Rigidbody>();
-		pins.pinPrefab.AddComponent<AudioSource>();
-		pins.pinPrefab.AddComponent<PinScript>();
-		Make<Rigidbody>("head", pins.pinPrefab);
-		pins.replayPinPrefab = EngineHost.NewPrefab("replay pin");
-		GameObject camera = Make("Game Camera", Make("Camera Root", root));
-		camera.AddComponent<Camera>();
-		camera.AddComponent<Animation>();
-		camera.AddComponent<GameCameraScript>();
-		EngineHost.SetClipLength("StageIntroduction01", float.PositiveInfinity);
-		EngineHost.SetClipLength("ThrowWaitStartCamera", 1f);
-		Make("Panel", Make("Anchor", Make("Camera", Make("Gauge UI Root (3D)"))));
-		root.AddComponent<GameMatch>();
-		GameScript game = root.AddComponent<GameScript>();
-		game.pinsObject = pins.gameObject;
-		game.guideObject = Make("Guide", root);
-		game.ballPrefab = EngineHost.NewPrefab("ball");
-		game.ballPrefab.AddComponent<Rigidbody>();
-		game.ballPrefab.AddComponent<AudioSource>();
-		game.ballPrefab.AddComponent<BallScript>();
+		game.transform.parent.gameObject.AddComponent<GameMatch>();
 	}
 
 	/// <summary>The GameResult scene: the row prefabs, their panel, the effect group and the two buttons.</summary>
@@ -90,25 +61,9 @@ public class JobMissionResultTests : GameTest
 		return result;
 	}
 
-	static void StepUntil(Func<bool> done)
-	{
-		for(int i = 0; !done(); i++) {
-			Assert.True(i < 3000, "timed out");
-			EngineHost.Step();
-		}
-	}
-
-	static void Tap()
-	{
-		EngineHost.SetButton("Fire1", true);
-		Steps(1);
-		EngineHost.SetButton("Fire1", false);
-		Steps(1);
-	}
-
 	static PlayerInfo Player()
 	{
-		return GameObject.Find("GameMatch").GetComponent<GameScript>().playersInfo[0] as PlayerInfo;
+		return GameObject.Find("MatchMaker").GetComponent<GameScript>().playersInfo[0] as PlayerInfo;
 	}
 
 	/// <summary>Picks the mission of that list index in the mission menu, then loads the match as the stage select does.</summary>
@@ -135,9 +90,10 @@ public class JobMissionResultTests : GameTest
 	static void Bowl(int pins)
 	{
 		StepUntil(() => Player().state == PlayerInfo.State.InputThrow && Player().inputThrow.state == InputThrowScript.State.Position);
-		Tap();
-		Tap();
-		Tap();
+		for(int i = 0; i < 3; i++) {
+			Tap();
+			Steps(1);
+		}
 		StepUntil(() => Player().state == PlayerInfo.State.PlayerThrowAnimation);
 		Player().playerObject.SendMessage("ThrowNow");
 		StepUntil(() => Player().state == PlayerInfo.State.Throw);

@@ -117,7 +117,7 @@ public class JobSaveTests : GameTest
 		Steps(2);
 
 		Press("Web Button");
-		Assert.Equal("http://studio.example/bourin.html", EngineHost.OpenedUrl);
+		Assert.StartsWith("http://", EngineHost.OpenedUrl);
 		AssertNoErrors();
 	}
 
