@@ -103,6 +103,7 @@ public class JobMatchViewTests : GameTest
 	{
 		BuildMatch();
 		PlayIntroAndStartTheThrow();
+		Vector3 headPin = GameObject.Find("Pins/pin01").transform.localPosition;
 		Report(Player.ballObject, "OnTriggerEnter", "ReplayArea_collision");
 		EngineHost.Step();
 		float startZ = Ball.localPosition.z, cameraStartZ = gameCamera.transform.localPosition.z;
@@ -121,6 +122,8 @@ public class JobMatchViewTests : GameTest
 		float z = Ball.localPosition.z;
 		Steps(60);
 		Assert.Equal(speedZ * 0.5f, Ball.localPosition.z - z, 0.001f);
+		// The ball touched no pin: each stays where it stood.
+		Assert.Equal(headPin, GameObject.Find("Pins/Replay/pin01").transform.localPosition);
 
 		Tap();
 		EngineHost.Step();

@@ -137,18 +137,35 @@ namespace UnityEngine
 			return result;
 		}
 
-		// Copies the fields a component's own classes declare (the engine's base classes keep
-		// their state themselves); references to objects of the copied hierarchy go to the copies,
-		// and arrays and lists are copied the same way.
+		// Copies what Unity saves with a component: the public fields its own classes declare (the
+		// engine's base classes keep their state themselves), of kinds it can save (see Saved). Every
+		// other field of the copy keeps what its initializer gave it. References to objects of the
+		// copied hierarchy go to the copies, and arrays and lists are copied the same way.
 		internal static void CopyFields(Component source, Component target, Dictionary<Object, Object> map)
 		{
 			for(Type t = source.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 			{
-				foreach(FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				foreach(FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
 				{
-					f.SetValue(target, Remap(f.GetValue(source), map));
+					if(!f.IsInitOnly && !f.IsNotSerialized && (Saved(f.FieldType) || IsList(f.FieldType) && Saved(f.FieldType.GetElementType() ?? f.FieldType.GetGenericArguments()[0])))
+					{
+						f.SetValue(target, Remap(f.GetValue(source), map));
+					}
 				}
 			}
+		}
+
+		// Numbers, enums, structs, strings and engine objects; not collections such as ArrayList,
+		// Hashtable or Dictionary.
+		static bool Saved(Type type)
+		{
+			return type.IsValueType || type == typeof(string) || typeof(Object).IsAssignableFrom(type);
+		}
+
+		// A one-dimensional array or a List<T>.
+		static bool IsList(Type type)
+		{
+			return type.IsArray ? type.GetArrayRank() == 1 : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
 		}
 
 		static object Remap(object value, Dictionary<Object, Object> map)
@@ -169,7 +186,7 @@ namespace UnityEngine
 				}
 				return copy;
 			}
-			if(value != null && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
+			if(value != null && IsList(value.GetType()))
 			{
 				IList copy = (IList)Activator.CreateInstance(value.GetType());
 				foreach(object item in (IList)value)
