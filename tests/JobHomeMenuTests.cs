@@ -142,6 +142,7 @@ public class JobHomeMenuTests : GameTest
 		Assert.False(p1Object.activeSelf);
 		Assert.Equal(new[] { Color.gray, Color.white }, new[] { tabs[0].color, tabs[1].color });
 		Press("VS Select/Back Button");
+		Steps(1);
 		Assert.Equal(new[] { "Title" }, loaded);
 		AssertNoErrors();
 
@@ -166,6 +167,7 @@ public class JobHomeMenuTests : GameTest
 		Assert.True(vsObject.activeSelf);
 		Assert.False(p1Object.activeSelf);
 		Press("Top Button");
+		Steps(1);
 		Assert.Equal(new[] { "Title" }, loaded);
 		AssertNoErrors();
 	}

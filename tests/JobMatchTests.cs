@@ -39,7 +39,7 @@ public class JobMatchTests : GameTest
 		}
 
 		Application.LoadLevel("GameMatch");
-		Steps(1);
+		Steps(2);
 		Tap();
 		return GameObject.Find("MatchMaker").GetComponent<GameScript>();
 	}

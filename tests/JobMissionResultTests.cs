@@ -251,7 +251,13 @@ public class JobMissionResultTests : GameTest
 		MatchInfo match = GlobalScript.Instance.matchInfo;
 		match.playerNumber = 2;
 		match.resultScores = new[] { new Score(), new Score() };
-		UnityEngine.Object.DontDestroyOnLoad(Make("Players", Make("Transfer Objects")).transform.parent.gameObject);
+		GameObject transfer = Make("Transfer Objects");
+		UnityEngine.Object.DontDestroyOnLoad(Make("Players", transfer).transform.parent.gameObject);
+		// The home scene holds Transfer Objects of its own, for the character pick.
+		scenes["HomeMenu"] = () => {
+			Make("Players", Make("Transfer Objects"));
+			Make<CharactorSelect>("Charactor Select");
+		};
 		BuildGlobalObjects();
 		Steps(1);
 		BuildResult();
@@ -260,8 +266,13 @@ public class JobMissionResultTests : GameTest
 		StepUntil(() => loaded.Contains(scene));
 		Steps(1);
 		bool restart = scene == "GameMatch";
-		Assert.Equal(restart, GameObject.Find("/Transfer Objects") != null);
+		Assert.Equal(restart, transfer != null);
 		Assert.Equal(restart ? 2 : 1, match.playerNumber);
+		if(!restart) {
+			GameObject players = GameObject.Find("/Transfer Objects/Players");
+			GameObject.Find("Charactor Select").GetComponent<CharactorSelect>().ModelHide();
+			Assert.False(players.activeSelf);
+		}
 		AssertNoErrors();
 	}
 }

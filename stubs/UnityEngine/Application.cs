@@ -1,5 +1,7 @@
-// Stand-in for the Unity engine: Application (platform, scene loads through the host's scene
-// loader, quit and web page requests that are only recorded) and Screen.
+// Stand-in for the Unity engine: Application (platform, scene loads at the end of the frame through
+// the host's scene loader, quit and web page requests that are only recorded) and Screen.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public enum RuntimePlatform
@@ -28,28 +30,49 @@ namespace UnityEngine
 			openedUrl = url;
 		}
 
-		// At once: the root objects not kept by DontDestroyOnLoad are destroyed, then the host's
-		// scene loader builds the scene.
+		// Scenes asked for, loaded at the end of the frame (additive: beside the objects there).
+		static readonly List<KeyValuePair<string, bool>> pendingLoads = new List<KeyValuePair<string, bool>>();
+
 		public static void LoadLevel(string name)
 		{
-			foreach(GameObject go in GameObject.all.ToArray())
-			{
-				if(!go.destroyed && go.transform.parent == null && !go.keepOnLoad && !go.isAsset)
-				{
-					go.DestroyNow();
-				}
-			}
-			loadedLevelName = name;
-			LoadLevelAdditive(name);
+			pendingLoads.Add(new KeyValuePair<string, bool>(name, false));
 		}
 
-		// The scene is built beside the objects already there.
 		public static void LoadLevelAdditive(string name)
 		{
-			if(EngineHost.SceneLoader != null)
+			pendingLoads.Add(new KeyValuePair<string, bool>(name, true));
+		}
+
+		// At the end of the frame, after its destroys, in the order asked: LoadLevel destroys the root
+		// objects not kept by DontDestroyOnLoad; then the host's scene loader builds the scene.
+		internal static void LoadPending()
+		{
+			while(pendingLoads.Count > 0)
 			{
-				EngineHost.SceneLoader(name);
+				KeyValuePair<string, bool> load = pendingLoads[0];
+				pendingLoads.RemoveAt(0);
+				if(!load.Value)
+				{
+					foreach(GameObject go in GameObject.all.ToArray())
+					{
+						if(!go.destroyed && go.transform.parent == null && !go.keepOnLoad && !go.isAsset)
+						{
+							go.DestroyNow();
+						}
+					}
+					loadedLevelName = load.Key;
+				}
+				if(EngineHost.SceneLoader != null)
+				{
+					EngineHost.SceneLoader(load.Key);
+				}
 			}
+		}
+
+		internal static void Clear()
+		{
+			pendingLoads.Clear();
+			loadedLevelName = "";
 		}
 	}
 

@@ -11,7 +11,8 @@ namespace UnityEngine
 	{
 		static float fixedLeft;
 
-		// Builds the named scene's objects; Application.LoadLevel and LoadLevelAdditive call it.
+		// Builds the named scene's objects when a load from Application.LoadLevel or LoadLevelAdditive
+		// takes effect, at the end of the frame.
 		public static Action<string> SceneLoader;
 
 		static string prefsPath = DefaultPlayerPrefsPath;
@@ -110,7 +111,7 @@ namespace UnityEngine
 		}
 
 		// One frame: Start for behaviours not yet started, FixedUpdate and the rigid bodies on each
-		// fixed step that fits, animations, Update, LateUpdate, then the pending destroys.
+		// fixed step that fits, animations, Update, LateUpdate, then the pending destroys and loads.
 		public static void Step(float dt = 1f / 60f)
 		{
 			float delta = Math.Min(dt * Time.timeScale, Time.maximumDeltaTime);
@@ -139,6 +140,7 @@ namespace UnityEngine
 					obj.DestroyNow();
 				}
 			}
+			Application.LoadPending();
 			Input.EndFrame();
 		}
 
@@ -201,7 +203,7 @@ namespace UnityEngine
 			Errors.Clear();
 			Application.platform = RuntimePlatform.WindowsEditor;
 			Application.targetFrameRate = -1;
-			Application.loadedLevelName = "";
+			Application.Clear();
 			Application.quitRequested = false;
 			Application.openedUrl = null;
 			SetScreenSize(960, 640);
