@@ -544,6 +544,7 @@ public class GameScript : MonoBehaviour
 		case PlayerInfo.State.Finish:
 			if (playerInfo.score.endScore && playerInfo.score.IsNowDutchMan() && playerInfo.score.useReward) {
 				GlobalScript.Instance.starReward.counter.count [29]++;
+				GlobalScript.Instance.starReward.Check();
 			}
 
 			playerInfo.ballObject.SetActive(false);

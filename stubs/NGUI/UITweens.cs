@@ -69,8 +69,10 @@ public abstract class UITweener : MonoBehaviour {
 		enabled = true;
 	}
 
+	// Turns the tween toward the end it is not at: back once it has left its start, else forward;
+	// so two toggles in one frame do what one does.
 	public void Toggle () {
-		mForward = !mForward;
+		mForward = mFactor <= 0.0f;
 		enabled = true;
 	}
 
@@ -100,7 +102,7 @@ public class TweenColor : UITweener {
 
 /// <summary>
 /// Plays the tweens of tweenTarget (its own object if none) in playDirection, or the other way
-/// for Play(false); Toggle turns each tween around. A press (OnClick) plays it forward.
+/// for Play(false); Toggle turns each tween toward the end it is not at. A press (OnClick) plays it forward.
 /// </summary>
 public class UIButtonTween : MonoBehaviour {
 	public GameObject tweenTarget;
