@@ -196,6 +196,8 @@ public class GameResult : MonoBehaviour {
 			if(GlobalScript.Instance.personalInfo.coin < values.newCoin) {
 				GlobalScript.Instance.personalInfo.coin = values.newCoin;
 			}
+			GlobalScript.Instance.starReward.counter.count[16] = GlobalScript.Instance.personalInfo.score;
+			GlobalScript.Instance.starReward.Check();
 			GlobalScript.Instance.SocialScoreUpdate();
 		}
 		else {

@@ -1004,6 +1004,7 @@ public class GameScript : MonoBehaviour
 					GlobalScript.Instance.starReward.counter.count[10] += 1;
 					GlobalScript.Instance.starReward.counter.count[11] += 1;
 					GlobalScript.Instance.starReward.counter.count[12] += 1;
+					GlobalScript.Instance.starReward.counter.count[13] += 1;
 					GlobalScript.Instance.starReward.Check();
 				}
 				GlobalScript.Instance.Save();

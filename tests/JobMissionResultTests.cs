@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -127,7 +128,7 @@ public class JobMissionResultTests : GameTest
 		Steps(1);
 
 		Transform grid = GameObject.Find("Mission Grid").transform;
-		Assert.Equal(8, grid.childCount);
+		Assert.Equal(32, grid.childCount);
 		Transform third = grid.FindChild("Mission Item 2");
 		Assert.True(third.FindChild("Star3").gameObject.activeSelf);
 		Assert.False(third.FindChild("Star4").gameObject.activeSelf);
@@ -153,7 +154,8 @@ public class JobMissionResultTests : GameTest
 		Steps(2);
 		Assert.Equal(200, Personal.coin);
 		Assert.Equal("3", Personal.clearedMissions);
-		Assert.Equal(1, GlobalScript.Instance.starReward.counter.count[(int)StarReward.Reward.MissionOver1]);
+		// The mission counters, MissionOver1 to MissionAllOver, count each mission once.
+		Assert.Equal(Enumerable.Repeat(1, 7), GlobalScript.Instance.starReward.counter.count.Skip((int)StarReward.Reward.MissionOver1).Take(7));
 
 		// Restart asks to spend the tickets again, then plays the mission anew.
 		Click(GameObject.Find("Restart Button"));
@@ -167,7 +169,7 @@ public class JobMissionResultTests : GameTest
 		Steps(2);
 		Assert.Equal(400, Personal.coin);
 		Assert.Equal("3", Personal.clearedMissions);
-		Assert.Equal(1, GlobalScript.Instance.starReward.counter.count[(int)StarReward.Reward.MissionOver1]);
+		Assert.Equal(Enumerable.Repeat(1, 7), GlobalScript.Instance.starReward.counter.count.Skip((int)StarReward.Reward.MissionOver1).Take(7));
 
 		// One ticket left: restart only says so.
 		Click(GameObject.Find("Restart Button"));
@@ -217,7 +219,7 @@ public class JobMissionResultTests : GameTest
 	public void TheResultAddsPointsPinsAndCoinsToTheSavedTotals(int players, int points, int otherPoints,
 		int pink, int otherPink, int gold, int otherGold, int tickets, int coins, int rows)
 	{
-		Personal.score = 1000;
+		Personal.score = 9600;
 		Personal.ticket = 10;
 		Personal.coin = 500;
 		MatchInfo match = GlobalScript.Instance.matchInfo;
@@ -238,7 +240,10 @@ public class JobMissionResultTests : GameTest
 		AssertNoErrors();
 
 		Restart();
-		Assert.Equal(1000 + points + 310, Personal.score);
+		Assert.Equal(9600 + points + 310, Personal.score);
+		// The saved score, now over 10000, is PointOver10000's count.
+		Assert.Equal(Personal.score, GlobalScript.Instance.starReward.counter.count[(int)StarReward.Reward.PointOver10000]);
+		Assert.True(GlobalScript.Instance.starReward.counter.flag[(int)StarReward.Reward.PointOver10000]);
 		Assert.Equal(10 + tickets, Personal.ticket);
 		Assert.Equal(500 + coins, Personal.coin);
 	}
