@@ -514,7 +514,7 @@ public class BallScript : MonoBehaviour
 			// 2倍の回転を入れながら、横方向を強くしていく
 			rigidbody.angularVelocity = this.roll * 2.0f;
 
-			if (rigidbody.velocity.x <= 1.0f)
+			if (Mathf.Abs(rigidbody.velocity.x) <= 1.0f)
 			{
 				// 横方向（Ｘ軸を強くする）
 				rigidbody.AddForce(this.flickerVector * this.flickerSpeed * Time.fixedDeltaTime / 0.0166666675f, ForceMode.Acceleration);

@@ -183,6 +183,26 @@ public class JobMatchTests : GameTest
 	}
 
 	[Fact]
+	public void ABallSpunLeftOnABlockIsPushedSidewaysOnlyUpToTheCap()
+	{
+		PlayerInfo human = Player(StartMatch(false, false), 0);
+		StepUntil(() => Aiming(human));
+		Aim();
+		StepUntil(() => human.state == PlayerInfo.State.PlayerThrowAnimation);
+		human.inputThrow.accuracyValue = -0.25f;	// the spin gauge stopped at its far end
+		human.playerObject.SendMessage("ThrowNow");
+		Steps(1);
+
+		Collider block = Make<BoxCollider>("Spin_collision");
+		for(int i = 0; i < 240; i++) {
+			human.ballObject.SendMessage("OnTriggerStay", block);
+			EngineHost.Step();
+		}
+		Assert.InRange(human.ballObject.rigidbody.velocity.x, -1.1f, -1f);
+		AssertNoErrors();
+	}
+
+	[Fact]
 	public void PlayersTakeTurnsAFrameEach()
 	{
 		GameScript game = StartMatch(false, false, true);
