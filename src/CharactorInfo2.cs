@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class CharactorInfo2
 {
@@ -161,7 +162,8 @@ public class CharactorInfo2
         unlock = bool.Parse(infos[8]);
         costumesName = infos[9];
         ballName = infos[10];
-        ballMass = float.Parse(infos[11]);
+        // Saved without the culture's separator; saves from before that may hold a comma.
+        ballMass = float.Parse(infos[11].Replace(',', '.'), CultureInfo.InvariantCulture);
 
         return true;
     }
@@ -203,9 +205,7 @@ public class CharactorInfo2
         str += ballName;
         str += ";";
 
-        // ToString and float.Parse both use the current culture, so a save read under another
-        // decimal separator can fail to parse.
-        str += ballMass.ToString();
+        str += ballMass.ToString(CultureInfo.InvariantCulture);
 
         return str;
     }

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Xml;
 using System.IO;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// One shop catalogue entry, read from the bundled "Goods" XML.
@@ -141,7 +142,7 @@ public class GoodsInfo
                                                 goodsInfo.equipment = reader.Value;
                                                 break;
                                             case "value":
-                                                goodsInfo.value = float.Parse(reader.Value);
+                                                goodsInfo.value = float.Parse(reader.Value, CultureInfo.InvariantCulture);
                                                 break;
                                         }
                                     }

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -203,6 +204,7 @@ public class JobSaveTests : GameTest
 	[Fact]
 	public void FirstRunGetsTheDefaultGearAndSavedPlaySurvivesARestart()
 	{
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		GlobalScript global = GlobalScript.Instance;
 		PersonalInfo info = global.personalInfo;
 		Assert.Equal(new[] { "2x1 in use Character: Bob", "21x1 in use Ball, 5.44 kg" }, Gears(info));
@@ -224,7 +226,9 @@ public class JobSaveTests : GameTest
 		global.SelectionCharactorIndex = 0;
 		info.AddGears(Goods(22));
 		info.AddGears(Goods(22));
+		Assert.Equal(6.35f, Goods(22).value);
 
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;	// the device's language changed
 		Restart();
 		global = GlobalScript.Instance;
 		info = global.personalInfo;
