@@ -15,14 +15,14 @@ public class GameMatch : MonoBehaviour {
 		GameObject pars = GameObject.Find("/Transfer Objects/Players");
 		GlobalScript.ChangeLayerWithChildren(pars, "Default");	// この時点ではまだ Unity 的には、GlobalObjects が Clone されただけの状態なので、Stencil のレイヤを仕込んでいただけだと、もとの Player オブジェクトの位置までいけないので、Default に戻す
 		GameObject par = GameObject.Find("/GameMatch/Players");
-		// pars の子オブジェクトを par の子オブジェクトに入れなおす
-		for(int i=pars.transform.childCount-1; i>=0; --i){
-			if(pars.transform.GetChild(i) == null)continue;
-			pars.transform.GetChild(i).gameObject.SetActive(true);
-			pars.transform.GetChild(i).parent = par.transform;
-		}
-		// Transfer Objects も要らないので、削除
 		if(pars != null){
+			// pars の子オブジェクトを par の子オブジェクトに入れなおす
+			for(int i=pars.transform.childCount-1; i>=0; --i){
+				if(pars.transform.GetChild(i) == null)continue;
+				pars.transform.GetChild(i).gameObject.SetActive(true);
+				pars.transform.GetChild(i).parent = par.transform;
+			}
+			// Transfer Objects も要らないので、削除
 			Destroy(pars);
 		}
 

@@ -175,8 +175,12 @@ public class JobMatchViewTests : GameTest
 	public void StageIntroductionLoopsUntilATapThenTheCamerasFollowTheThrow()
 	{
 		BuildMatch(1);
+		// The scene loaded on its own: no players wait under /Transfer Objects.
+		Light light = Make<Light>("Directional light", game.transform.parent.gameObject);
+		game.transform.parent.gameObject.AddComponent<GameMatch>();
 		GlobalScript.Instance.IsReplay = false;
 		Steps(120);
+		Assert.Equal(new Color(0.6627451f, 0.7764706f, 1f), light.color);
 		Assert.True(gameCamera.animation.IsPlaying("StageIntroduction02"));
 		Assert.False(uiCamera.enabled);
 		Assert.False(menuButton.collider.enabled);
