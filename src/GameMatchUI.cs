@@ -172,17 +172,17 @@ public class GameMatchUI : MonoBehaviour {
         // nothing below runs before that.
         if (createdFlag == false)
         {
-            SetUp();
-            if (createdFlag == false)
-            {
-                return;
-            }
-
             //ゲーム制御オブジェクトをアクティブな初めてのものを代入
             GameObject Scripts = GameObject.Find("MatchMaker");
             if (Scripts != null)
             {
                 gameScript = Scripts.GetComponent<GameScript>();
+            }
+
+            SetUp();
+            if (createdFlag == false)
+            {
+                return;
             }
         }
 
