@@ -17,6 +17,7 @@ public class GlobalObjects : MonoBehaviour
 	private string microphoneDeviceName;
 	private int microphoneMaxFreq;
 	private float preTimeScale;
+	private bool messageStopFlag;
 	private float starRewardAnimationTime;
 	private ArrayList starRewardQueueList;
 	private EffectUI effectUI;
@@ -236,13 +237,14 @@ public class GlobalObjects : MonoBehaviour
 			CurrentMesage = messageType;
 			sendObject = targetObject;
 			changeFrameFlag = true;
-			if(stopFlag == true) {
+			// Time already stopped, as by StopTime, is left to whoever stopped it.
+			messageStopFlag = stopFlag && Time.timeScale != 0;
+			if(messageStopFlag) {
 				Object[] audios = FindObjectsOfType(typeof(AudioSource));
 				foreach(AudioSource audio in audios) {
 					audio.Pause ();
 				}
-				// The scale is saved before zeroing so HideMessageBox can restore it; a pause
-				// already active would be saved as zero.
+				// The scale is saved before zeroing so HideMessageBox can restore it.
 				preTimeScale = Time.timeScale;
 				Time.timeScale = 0;
 			}
@@ -302,9 +304,9 @@ public class GlobalObjects : MonoBehaviour
 		if(confirmMessage.activeInHierarchy == true) {
 			CurrentMesage = MessageType.Nothing;
 
-			// Restores only when time is stopped, so a box shown without stopFlag leaves audio and
-			// time untouched.
-			if(Time.timeScale == 0) {
+			// Restores only what the box stopped, so a box shown without stopFlag or during a pause
+			// leaves audio and time untouched.
+			if(messageStopFlag) {
 				Object[] audios = FindObjectsOfType(typeof(AudioSource));
 				foreach(AudioSource audio in audios) {
 					// Sources with position 0 are taken as never started and stay silent; paused
@@ -361,8 +363,8 @@ public class GlobalObjects : MonoBehaviour
 			}
 			break;
 		case "OK Button":
-			// The box is hidden before forwarding, so the receiver runs with time already resumed
-			// and may open a new box.
+			// The box is hidden before forwarding, so the receiver runs with the time the box stopped
+			// already resumed and may open a new box.
 			HideMessageBox();
 			if(sendObject) {
 				sendObject.SendMessage("OnButtonClicked", buttonName, SendMessageOptions.DontRequireReceiver);

@@ -52,13 +52,10 @@ namespace UI_AssetCreater
 					globalObjects.ShowMessageBox(GlobalObjects.MessageType.ConfirmOKCancelMessage, text, false, gameObject);
 				}
 				break;
-			case "Cancel Button":
-				// ボックスを閉じると時間が流れ出すので、メニューの間はもう一度止める
-				globalObjects.StopTime();
-				break;
 			case "OK Button":
-				// 時間はボックスを閉じた時に戻っているので、そのままフェードしてホームへ
+				// ボックスは時間を戻さないので、戻してからフェードしてホームへ
 				gameObject.SetActive(false);
+				globalObjects.ResumeTime();
 				GlobalScript.Instance.matchInfo.gotoMenu = MatchInfo.GotoMenu.HomeMenu;
 				globalObjects.StartFade(false, 0.0f);
 				break;

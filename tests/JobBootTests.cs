@@ -144,6 +144,15 @@ public class JobBootTests : GameTest
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(music.isPlaying);
 		Assert.False(idle.isPlaying);
+
+		// During a pause a box leaves time and sound to the pause.
+		global.StopTime();
+		global.ShowMessageBox(GlobalObjects.MessageType.ConfirmOKMessage, "p", true, caller.gameObject);
+		Click(global.okOnlyObject.transform.FindChild("OK Button").gameObject);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.False(music.isPlaying);
+		global.ResumeTime();
+		Assert.Equal(1f, Time.timeScale);
 		AssertNoErrors();
 	}
 
