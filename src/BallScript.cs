@@ -663,6 +663,7 @@ public class BallScript : MonoBehaviour
 		if (pd.time	> replayTime)
 		{
 			this.replayPreIndex = 0;
+			pd = ((ReplayData)(this.replayDatas[0]));
 		}
 
 		// 指定された時間を超える前後のデータを取得する

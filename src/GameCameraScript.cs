@@ -355,6 +355,7 @@ public class GameCameraScript : MonoBehaviour
 		preData	= (ReplayData)replayDatas[replayPreIndex];
 		if(preData.time > replayTime){
 			replayPreIndex	= 0;
+			preData	= (ReplayData)replayDatas[0];
 			}
 			for(int i=replayPreIndex; i<replayDatas.Count; i++){
 			ReplayData nextData;

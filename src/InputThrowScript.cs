@@ -313,18 +313,15 @@ public class InputThrowScript : MonoBehaviour
 				// The gauge is frozen on the chosen power so the mask shows it during the spin
 				// phase.
 				tweenPowerFactor = powerValue;
-				if(useSound && base.audio != null && GlobalScript.Instance.IsSound)
+				bool playSound = useSound && base.audio != null && GlobalScript.Instance.IsSound;
+				// Power of 0.98 or more is rounded up to exactly 1 and plays the max cue.
+				if(powerValue >= 0.98f)
 				{
-					// Power of 0.98 or more is rounded up to exactly 1 and plays the max cue, but
-					// only when sound is on.
-					if(powerValue >= 0.98f)
-					{
-						base.audio.PlayOneShot(power02SFX);
-						powerValue = 1f;
-					}else
-					{
-						base.audio.PlayOneShot(power01SFX);
-					}
+					if(playSound) base.audio.PlayOneShot(power02SFX);
+					powerValue = 1f;
+				}else if(playSound)
+				{
+					base.audio.PlayOneShot(power01SFX);
 				}
 			}else
 			{
@@ -339,18 +336,15 @@ public class InputThrowScript : MonoBehaviour
 			{
 				GaugeSpinStop();
 				accuracyValue = GetGaugeSpinValue();
-				if(useSound && base.audio != null && GlobalScript.Instance.IsSound)
+				bool playSound = useSound && base.audio != null && GlobalScript.Instance.IsSound;
+				// Spin within ±0.02 of center snaps to 0 with the max cue.
+				if(Mathf.Abs(accuracyValue) <= 0.02f)
 				{
-					// Spin within ±0.02 of center snaps to 0 with the max cue, again only when
-					// sound is on.
-					if(Mathf.Abs(accuracyValue) <= 0.02f)
-					{
-						base.audio.PlayOneShot(power02SFX);
-						accuracyValue = 0f;
-					}else
-					{
-						base.audio.PlayOneShot(power01SFX);
-					}
+					if(playSound) base.audio.PlayOneShot(power02SFX);
+					accuracyValue = 0f;
+				}else if(playSound)
+				{
+					base.audio.PlayOneShot(power01SFX);
 				}
 				state = State.PreFinish;
 			}
@@ -642,9 +636,8 @@ public class InputThrowScript : MonoBehaviour
 		if(panelObject == null) return;
 
 		tweenPowerFactor = powerValue;
-		// Inverse of GetGaugeSpinValue's mapping is not applied; accuracy 0 gives factor 0.5, the
-		// centre.
-		tweenSpinFactor = accuracyValue * 2f + 0.5f;
+		// Inverse of GetGaugeSpinValue's mapping; accuracy 0 gives factor 0.5, the centre.
+		tweenSpinFactor = -accuracyValue * 2f + 0.5f;
 	}
 
 	/**

@@ -397,6 +397,7 @@ public class PinScript : MonoBehaviour
 		// 前回が歩みよりも最初だったらやり直し
 		if (preData.time > replayTime) {
 			replayPreIndex = 0;
+			preData = (ReplayData)replayDatas[0];
 		}
 		for (int i = replayPreIndex; i < replayDatas.Count; ++i) {
 			ReplayData replayData = (ReplayData)replayDatas [i];

@@ -135,10 +135,9 @@ public class PinsScript : MonoBehaviour
 			
 			// ピンク専用ピンの位置をシャッフル
 			for (int j=0; j<33; j++) {
-				// The int overload of Random.Range excludes the maximum, so this swap only draws
-				// indices 0 to 8 and never moves the last slot.
-				int i1 = Random.Range(0,9);
-				int i2 = Random.Range(0,9);
+				// The int overload of Random.Range excludes the maximum, so this draws 0 to 9.
+				int i1 = Random.Range(0,10);
+				int i2 = Random.Range(0,10);
 				
 				bool tempPinkFlag	= pinkFlags[i2];
 				pinkFlags[i2]		= pinkFlags[i1];

@@ -182,10 +182,9 @@ public class PlayerScript : MonoBehaviour
 			ChangeAnimation(AnimationState.Reaction);
 			if (audio != null && GlobalScript.Instance.IsSound) {
 				audio.PlayOneShot(applauseSFX);
-				
-				if(strikeEffect)
-					strikeEffect.Play();
 			}
+			if(strikeEffect)
+				strikeEffect.Play();
 		}
 		// ガーター
 		else if(throwed && fallCount == 0) {
@@ -340,8 +339,7 @@ public class PlayerScript : MonoBehaviour
 			transform.localPosition += offset;
 			animation.Play ("Reaction2");
 			animation.PlayQueued("Reaction2Loop");
-			// Reaction2 also records Reaction, so Update checks for "Reaction", not "Reaction2".
-			animationState = AnimationState.Reaction;
+			animationState = AnimationState.Reaction2;
 			CostumeChangeReaction(true);
 			break;
 		case AnimationState.TouchingStart:
