@@ -196,7 +196,7 @@ public class GameResult : MonoBehaviour {
 			if(GlobalScript.Instance.personalInfo.coin < values.newCoin) {
 				GlobalScript.Instance.personalInfo.coin = values.newCoin;
 			}
-			GlobalScript.Instance.starReward.counter.count[16] = GlobalScript.Instance.personalInfo.score;
+			GlobalScript.Instance.starReward.counter.count[(int)StarReward.Reward.PointOver10000] = GlobalScript.Instance.personalInfo.score;
 			GlobalScript.Instance.starReward.Check();
 			GlobalScript.Instance.SocialScoreUpdate();
 		}

@@ -376,48 +376,48 @@ public class GameScript : MonoBehaviour
 				if (playerInfo.score.IsSplited() && pinsScript.GetFallCount() == 10)
 				{
 					if (playerInfo.score.useReward) {
-						GlobalScript.Instance.starReward.counter.count [17] += 1;
+						GlobalScript.Instance.starReward.counter.count [(int)StarReward.Reward.SplitMaid] += 1;
 					}
 					HelloMessage("SPLIT MAID");
 				}
 				if (namedFlag != Score.NamedPins.None && pinsScript.GetFallCount() == 10 && playerInfo.score.useReward) {
 					switch (namedFlag) {
 					case Score.NamedPins.BabySplit:
-						GlobalScript.Instance.starReward.counter.count [18] += 1;
+						GlobalScript.Instance.starReward.counter.count [(int)StarReward.Reward.BabySplit] += 1;
 						break;
 					case Score.NamedPins.Sleeper:
-						GlobalScript.Instance.starReward.counter.count [19] += 1;
+						GlobalScript.Instance.starReward.counter.count [(int)StarReward.Reward.SleeperMake] += 1;
 						break;
 
 					case Score.NamedPins.DimeStore:
-						GlobalScript.Instance.starReward.counter.count [20] += 1;
+						GlobalScript.Instance.starReward.counter.count [(int)StarReward.Reward.DimeStore] += 1;
 						break;
 					case Score.NamedPins.ChristmasTree:
-						GlobalScript.Instance.starReward.counter.count [21] += 1;
+						GlobalScript.Instance.starReward.counter.count [(int)StarReward.Reward.ChristmasTree] += 1;
 						break;
 
 					case Score.NamedPins.BigFour:
-						GlobalScript.Instance.starReward.counter.count [22] += 1;
+						GlobalScript.Instance.starReward.counter.count [(int)StarReward.Reward.BigFour] += 1;
 						break;
 					case Score.NamedPins.Cincinnati:
-						GlobalScript.Instance.starReward.counter.count [23] += 1;
+						GlobalScript.Instance.starReward.counter.count [(int)StarReward.Reward.Cincinnati] += 1;
 						break;
 					case Score.NamedPins.BigFive:
-						GlobalScript.Instance.starReward.counter.count [24] += 1;
+						GlobalScript.Instance.starReward.counter.count [(int)StarReward.Reward.BigFive] += 1;
 						break;
 					case Score.NamedPins.Lily:
-						GlobalScript.Instance.starReward.counter.count [25] += 1;
+						GlobalScript.Instance.starReward.counter.count [(int)StarReward.Reward.Lily] += 1;
 						break;
 
 					case Score.NamedPins.GrandmasTeeth:
-						GlobalScript.Instance.starReward.counter.count [26] += 1;
+						GlobalScript.Instance.starReward.counter.count [(int)StarReward.Reward.GrandmasTeeth] += 1;
 						break;
 					case Score.NamedPins.Trapezoid:
-						GlobalScript.Instance.starReward.counter.count [27] += 1;
+						GlobalScript.Instance.starReward.counter.count [(int)StarReward.Reward.Trapezoid] += 1;
 						break;
 
 					case Score.NamedPins.SnakeEye:
-						GlobalScript.Instance.starReward.counter.count [28] += 1;
+						GlobalScript.Instance.starReward.counter.count [(int)StarReward.Reward.SnakeEye] += 1;
 						break;
 					}
 				}
@@ -543,7 +543,7 @@ public class GameScript : MonoBehaviour
 			break;
 		case PlayerInfo.State.Finish:
 			if (playerInfo.score.endScore && playerInfo.score.IsNowDutchMan() && playerInfo.score.useReward) {
-				GlobalScript.Instance.starReward.counter.count [29]++;
+				GlobalScript.Instance.starReward.counter.count [(int)StarReward.Reward.DutchMan]++;
 				GlobalScript.Instance.starReward.Check();
 			}
 
@@ -998,13 +998,13 @@ public class GameScript : MonoBehaviour
 				// AddClearMission gates the reward counters, so they only grow when it returns
 				// true; the save runs either way once cleared.
 				if (GlobalScript.Instance.personalInfo.AddClearMission(GlobalScript.Instance.matchInfo.missionInfo.id)) {
-					GlobalScript.Instance.starReward.counter.count[ 7] += 1;
-					GlobalScript.Instance.starReward.counter.count[ 8] += 1;
-					GlobalScript.Instance.starReward.counter.count[ 9] += 1;
-					GlobalScript.Instance.starReward.counter.count[10] += 1;
-					GlobalScript.Instance.starReward.counter.count[11] += 1;
-					GlobalScript.Instance.starReward.counter.count[12] += 1;
-					GlobalScript.Instance.starReward.counter.count[13] += 1;
+					GlobalScript.Instance.starReward.counter.count[(int)StarReward.Reward.MissionOver1] += 1;
+					GlobalScript.Instance.starReward.counter.count[(int)StarReward.Reward.MissionOver3] += 1;
+					GlobalScript.Instance.starReward.counter.count[(int)StarReward.Reward.MissionOver5] += 1;
+					GlobalScript.Instance.starReward.counter.count[(int)StarReward.Reward.MissionOver10] += 1;
+					GlobalScript.Instance.starReward.counter.count[(int)StarReward.Reward.MissionOver20] += 1;
+					GlobalScript.Instance.starReward.counter.count[(int)StarReward.Reward.MissionOver30] += 1;
+					GlobalScript.Instance.starReward.counter.count[(int)StarReward.Reward.MissionAllOver] += 1;
 					GlobalScript.Instance.starReward.Check();
 				}
 				GlobalScript.Instance.Save();
