@@ -324,15 +324,15 @@ public class GameScript : MonoBehaviour
 				BallScript.RollEffectType type = BallScript.RollEffectType.Normal;
 				// Effect checks use the raw input values, before character scaling, except for
 				// TwinTail, which uses the scaled ones.
-				if (playerInfo.inputThrow.powerValue >= 0.98f && Mathf.Abs(playerInfo.inputThrow.accuracyValue) <= 0.02f)
+				if (playerInfo.inputThrow.powerValue >= ConstantValues.Input.PowerMaxTolerance && Mathf.Abs(playerInfo.inputThrow.accuracyValue) <= ConstantValues.Input.SpinMaxTolerance)
 				{
 					type = BallScript.RollEffectType.Wind;
 				}
-				else if (Mathf.Abs(playerInfo.inputThrow.accuracyValue) <= 0.02f)
+				else if (Mathf.Abs(playerInfo.inputThrow.accuracyValue) <= ConstantValues.Input.SpinMaxTolerance)
 				{
 					type = BallScript.RollEffectType.KiraKira;
 				}
-				else if (Mathf.Abs(accuracyValue / (powerValue * powerValue)) >= 0.08f)
+				else if (Mathf.Abs(accuracyValue / (powerValue * powerValue)) >= ConstantValues.Input.TwinEffectValue)
 				{
 					type = BallScript.RollEffectType.TwinTail;
 				}
@@ -437,7 +437,7 @@ public class GameScript : MonoBehaviour
 				if (!ballScript.failedGoal && GlobalScript.Instance.IsReplay)
 				{
 					playerInfo.state = PlayerInfo.State.Replay;
-					throwedTime = 0.5f;
+					throwedTime = ConstantValues.Match.ThrowedWaitTime;
 					replayScript.ReplayStart();
 				}
 				else
@@ -449,7 +449,7 @@ public class GameScript : MonoBehaviour
 					}
 					else
 					{
-						throwedTime = 0.5f;
+						throwedTime = ConstantValues.Match.ThrowedWaitTime;
 					}
 					replayScript.MemoryStop();
 				}
@@ -460,14 +460,14 @@ public class GameScript : MonoBehaviour
 			replayScript.Update();
 			replayTime += Time.deltaTime;
 			// Replay ends on a tap or after 5 seconds.
-			if (inputFlag || replayTime >= 5.0f)
+			if (inputFlag || replayTime >= ConstantValues.Match.ReplayAutoSkipTime)
 			{
 				playerInfo.state = PlayerInfo.State.ThrowEnd;
 			}
 			break;
 		case PlayerInfo.State.ThrowEnd:
 			throwedTime += Time.deltaTime;
-			if (throwedTime >= 0.5f)
+			if (throwedTime >= ConstantValues.Match.ThrowedWaitTime)
 			{
 				replayScript.ReplayResume();
 				//　ミッションの場合は反応はなし
@@ -500,7 +500,7 @@ public class GameScript : MonoBehaviour
 			break;
 		case PlayerInfo.State.ThrowReaction:
 			reactionTime += Time.deltaTime;
-			if (inputFlag || reactionTime >= 5.0f)
+			if (inputFlag || reactionTime >= ConstantValues.Match.ReactionAutoSkipTime)
 			{
 				playerInfo.state = PlayerInfo.State.ThrowReactionEnd;
 				playerScript.ReactionEnd();
@@ -632,7 +632,7 @@ public class GameScript : MonoBehaviour
 			// 投げる回数によってプレイヤーの性質を変えましょう
 			if (GlobalScript.Instance.matchInfo.missionInfo == null)
 			{
-				playerInfo.score.SetLastFrameNumber(10, true);
+				playerInfo.score.SetLastFrameNumber(ConstantValues.MaxFrameNumber, true);
 			}
 			else
 			{
