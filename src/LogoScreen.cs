@@ -39,19 +39,19 @@ public class LogoScreen : MonoBehaviour
 
 			if(stayTime < 1.44f) {
 				// フェードイン
-				color = Mathf.Lerp(0, 1, stayTime / 0.4f);
+				color = Mathf.Lerp(0, 1, stayTime / ConstantValues.Logo.FadeTime);
 				color = Mathf.Clamp01(color);
 			}
 			else {
 				// フェードアウト
-				color = Mathf.Lerp(0, 1, (2.88f - stayTime) / 0.4f);
+				color = Mathf.Lerp(0, 1, (ConstantValues.Logo.SplashTime - stayTime) / ConstantValues.Logo.FadeTime);
 				color = Mathf.Clamp01(color);
 			}
 
 			logoMaterial.color = new Color(1, 1, 1, color);
 		}
 
-		if(stayTime >= 2.88f) {
+		if(stayTime >= ConstantValues.Logo.SplashTime) {
 			GlobalScript.Instance.sceneFlow.GoTo(SceneFlow.State.Title);
 		}
 
