@@ -51,13 +51,6 @@ public class FrameScore
 			return false;
 		}
 
-		// Local count is computed but not used by the checks below.
-		int count = this.count;
-		if(throwed)
-		{
-			count += 1;
-		}
-
 		if(fall[index] != 10) return false;
 
 		// A final-frame throw counts as a strike only on a fresh rack: first throw, or after a
@@ -91,12 +84,6 @@ public class FrameScore
 		if(index < 0 || index >= fall.Length)
 		{
 			return false;
-		}
-		
-		int count = this.count;
-		if(throwed)
-		{
-			count += 1;
 		}
 
 		// 0投目はスペアにならない.
