@@ -95,8 +95,8 @@ public class GameResult : MonoBehaviour {
 			GlobalScript.Instance.matchInfo.playerNumber = 1;
 			GlobalScript.Instance.matchInfo.resultScores = new Score[1];
 			GlobalScript.Instance.matchInfo.resultScores[0] = new Score();
-			GlobalScript.Instance.matchInfo.resultScores[0].totalSparePins = 20 * UnityEngine.Random.Range(0, 10);
-			GlobalScript.Instance.matchInfo.resultScores[0].totalStrikePins = 50 * UnityEngine.Random.Range(0, 10);
+			GlobalScript.Instance.matchInfo.resultScores[0].totalSparePins = ConstantValues.Score.SparePoint * UnityEngine.Random.Range(0, 10);
+			GlobalScript.Instance.matchInfo.resultScores[0].totalStrikePins = ConstantValues.Score.StrikePoint * UnityEngine.Random.Range(0, 10);
 			GlobalScript.Instance.matchInfo.resultScores[0].totalSplitPins = 100 * UnityEngine.Random.Range(0, 10);
 			GlobalScript.Instance.matchInfo.resultScores[0].totalPoint = UnityEngine.Random.Range(0, 300);
 			GlobalScript.Instance.matchInfo.resultScores[0].totalPinkPins = UnityEngine.Random.Range(0, 50);
@@ -152,8 +152,8 @@ public class GameResult : MonoBehaviour {
 			// Gold pins are turned into coins at 1000 each before the totals are summed. For
 			// example, 2 own gold pins and a 1-pin win bonus give goldPins 2000, bonusGoldPins
 			// 1000 and totalCoin 3000.
-			values.goldPins *= 1000;
-			values.bonusGoldPins *= 1000;
+			values.goldPins *= ConstantValues.Score.GoldPinCoin;
+			values.bonusGoldPins *= ConstantValues.Score.GoldPinCoin;
 			
 			values.totalPoints = values.scorePoints + values.strikePoints + values.sparePoints + values.splitPoints;
 			values.totalPinkPins = values.pinkPins + values.bonusPinkPins;
