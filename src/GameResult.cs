@@ -696,20 +696,20 @@ public class GameResult : MonoBehaviour {
 			// Each total counts down at its original value / 3 per second, so it drains in about 3
 			// s, and by at least 1 per frame. For example, 300 points at 60 fps give 300 / 3 / 60
 			// ≈ 1.67, truncated to 1 per frame.
-			int reduceValue = (int)((float)originalValues.totalPoints / 3.0f  * Time.deltaTime);
+			int reduceValue = (int)(originalValues.totalPoints / 3.0f  * Time.deltaTime);
 			reduceValue = Mathf.Max(1, reduceValue);
 			values.totalPoints -= reduceValue;
 			values.totalPoints = Mathf.Max(0, values.totalPoints);
 			// Points drain first, then pink pins, then coins. Each starts only after the previous
 			// total reaches 0.
 			if(values.totalPoints <= 0) {
-				reduceValue = (int)((float)originalValues.totalPinkPins / 3.0f  * Time.deltaTime);
+				reduceValue = (int)(originalValues.totalPinkPins / 3.0f  * Time.deltaTime);
 				reduceValue = Mathf.Max(1, reduceValue);
 				values.totalPinkPins -= reduceValue;
 				values.totalPinkPins = Mathf.Max(0, values.totalPinkPins);
 			
 				if(values.totalPinkPins <= 0) {
-					reduceValue = (int)((float)originalValues.totalCoin / 3.0f  * Time.deltaTime);
+					reduceValue = (int)(originalValues.totalCoin / 3.0f  * Time.deltaTime);
 					reduceValue = Mathf.Max(1, reduceValue);
 					values.totalCoin -= reduceValue;
 					values.totalCoin = Mathf.Max(0, values.totalCoin);
