@@ -31,7 +31,7 @@ public class GameScript : MonoBehaviour
 	public GameObject guideObject = null;
 	GameObject gameCameraObject = null;
 	GameObject camerasObject = null;
-	private ScoreBoardControler scoreBoardCloser = null;
+	private ScoreBoardControler scoreBoardControler = null;
 
 	// Use this for initialization
 	void Start()
@@ -43,7 +43,7 @@ public class GameScript : MonoBehaviour
 		camerasObject = GameObject.Find("Cameras");
 		GameObject scoreBoardUIObject = GameObject.Find("GameMatchUI");
 		if (scoreBoardUIObject != null) {
-			scoreBoardCloser = scoreBoardUIObject.GetComponent<ScoreBoardControler> ();
+			scoreBoardControler = scoreBoardUIObject.GetComponent<ScoreBoardControler> ();
 		}
 
 		// プレイヤー情報作成
@@ -241,9 +241,9 @@ public class GameScript : MonoBehaviour
 				guideObject.SetActive(true);
 				playerInfo.state = PlayerInfo.State.InputThrow;
 				// スコアボードを閉じる
-				if (scoreBoardCloser != null)
+				if (scoreBoardControler != null)
 				{
-					scoreBoardCloser.ReverseScoreBoard ();
+					scoreBoardControler.ReverseScoreBoard ();
 				}
 			}
 			break;
@@ -254,9 +254,9 @@ public class GameScript : MonoBehaviour
 			guideObject.transform.rotation = Quaternion.Euler(0.0f, playerInfo.inputThrow.throwDirection * 2.0f * 3.0f, 0.0f);
 			playerInfo.state = PlayerInfo.State.PlayerThrowAnimation;
 			// スコアボードを開く
-			if (scoreBoardCloser != null)
+			if (scoreBoardControler != null)
 			{
-				scoreBoardCloser.ShowScoreBoard ();
+				scoreBoardControler.ShowScoreBoard ();
 			}
 			break;
 		case PlayerInfo.State.InputThrow:
@@ -270,9 +270,9 @@ public class GameScript : MonoBehaviour
 				// プレイヤーにセットアップのアクションをさせる
 				playerScript.ChangeAnimation(PlayerScript.AnimationState.Standby, true, false);
 				// スコアボードを閉じる
-				if (scoreBoardCloser != null)
+				if (scoreBoardControler != null)
 				{
-					scoreBoardCloser.HideScoreBoard ();
+					scoreBoardControler.HideScoreBoard ();
 				}
 			}
 			else
@@ -288,9 +288,9 @@ public class GameScript : MonoBehaviour
 					playerScript.ChangeAnimation(PlayerScript.AnimationState.Step, true, false);
 				}
 				// スコアボードを開く
-				if (scoreBoardCloser != null)
+				if (scoreBoardControler != null)
 				{
-					scoreBoardCloser.ShowScoreBoard ();
+					scoreBoardControler.ShowScoreBoard ();
 				}
 			}
 			break;
@@ -529,9 +529,9 @@ public class GameScript : MonoBehaviour
 					guideObject.SetActive(true);
 					playerInfo.state = PlayerInfo.State.InputThrow;
 					// スコアボードを閉じる
-					if (scoreBoardCloser != null)
+					if (scoreBoardControler != null)
 					{
-						scoreBoardCloser.ReverseScoreBoard ();
+						scoreBoardControler.ReverseScoreBoard ();
 					}
 				}
 				if (guideObject != null)
@@ -593,7 +593,7 @@ public class GameScript : MonoBehaviour
 	void CreateGame(MatchInfo matchInfo)
 	{
 		// チュートリアルは強制的に一人のみ
-		bool forceOnetPlayer = (GlobalScript.Instance.matchInfo.missionInfo == null) ? false : true;
+		bool missionMode = (GlobalScript.Instance.matchInfo.missionInfo == null) ? false : true;
 
 		// プレイヤー制作
 		playerNumber = matchInfo.playerNumber;
@@ -604,7 +604,7 @@ public class GameScript : MonoBehaviour
 			PlayerInfo playerInfo = new PlayerInfo();
 			playerInfo.autoControl = matchInfo.playerAI[i];
 			// ミッションモードでは報酬を使わない。
-			if (!forceOnetPlayer) {
+			if (!missionMode) {
 				// Only human players in normal mode add to reward counters.
 				playerInfo.score.useReward = (playerInfo.autoControl) ? false : true;
 			} else {
