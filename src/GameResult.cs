@@ -11,9 +11,9 @@ public class GameResult : MonoBehaviour {
 	
 	private PlayerScript player0Script = null;
 	private PlayerScript player1Script = null;
-	private bool reationFlag = false;
+	private bool reactionFlag = false;
 	private bool cameraAnimationFlag = false;
-	private float reationWait = 0.0f;
+	private float reactionWait = 0.0f;
 	private EffectUI effectUI = null;
 	private bool gotoMatchFlag = false;
 	private bool gotoHomeFlag = false;
@@ -722,9 +722,9 @@ public class GameResult : MonoBehaviour {
 			cameraAnimationFlag = true;
 		}
 		
-		reationWait += Time.deltaTime;
+		reactionWait += Time.deltaTime;
 		// The win or lose reaction plays once, 0.7 s after the screen opens.
-		if((reationFlag == false) && (reationWait >= 0.7f)) {
+		if((reactionFlag == false) && (reactionWait >= 0.7f)) {
 			bool winFlag = false;
 			bool winOrDropFlag = false;
 			// A single player "wins" with 100 points or more, matching the effect group rule in
@@ -774,7 +774,7 @@ public class GameResult : MonoBehaviour {
 					player1Script.ChangeAnimation(PlayerScript.AnimationState.Reaction2);
 				}
 			}
-			reationFlag = true;
+			reactionFlag = true;
 		}
 	
         if(GlobalScript.Instance.IsAd) {								
