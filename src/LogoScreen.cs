@@ -35,20 +35,20 @@ public class LogoScreen : MonoBehaviour
 		}
 
 		if(logoMaterial != null) {
-			float color = 0;
+			float alpha = 0;
 
 			if(stayTime < 1.44f) {
 				// フェードイン
-				color = Mathf.Lerp(0, 1, stayTime / ConstantValues.Logo.FadeTime);
-				color = Mathf.Clamp01(color);
+				alpha = Mathf.Lerp(0, 1, stayTime / ConstantValues.Logo.FadeTime);
+				alpha = Mathf.Clamp01(alpha);
 			}
 			else {
 				// フェードアウト
-				color = Mathf.Lerp(0, 1, (ConstantValues.Logo.SplashTime - stayTime) / ConstantValues.Logo.FadeTime);
-				color = Mathf.Clamp01(color);
+				alpha = Mathf.Lerp(0, 1, (ConstantValues.Logo.SplashTime - stayTime) / ConstantValues.Logo.FadeTime);
+				alpha = Mathf.Clamp01(alpha);
 			}
 
-			logoMaterial.color = new Color(1, 1, 1, color);
+			logoMaterial.color = new Color(1, 1, 1, alpha);
 		}
 
 		if(stayTime >= ConstantValues.Logo.SplashTime) {
