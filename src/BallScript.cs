@@ -133,7 +133,7 @@ public class BallScript : MonoBehaviour
 					if (this.currentRollType == RollEffectType.TwinTail)
 					{
 						// 前後回転はついていかせる
-						currentEffectObject.transform.localRotation *= Quaternion.Euler(0, 0, -this.rigidbody.angularVelocity.z * Time.deltaTime * 67.0f);
+						currentEffectObject.transform.localRotation *= Quaternion.Euler(0, 0, -this.rigidbody.angularVelocity.z * Time.deltaTime * ConstantValues.Ball.TwinEffectRate);
 					}
 
 					// ベースのエフェクトも移動させる
@@ -447,7 +447,7 @@ public class BallScript : MonoBehaviour
 		if (this.goalCollision)
 		{
 			this.goaledTime += Time.deltaTime;
-			if (this.goaledTime > 3.0f)
+			if (this.goaledTime > ConstantValues.Ball.GoaledWait)
 			{
 				// ゴールしてから3秒後
 				return true;
@@ -455,13 +455,13 @@ public class BallScript : MonoBehaviour
 		}
 		else
 		{
-			if (this.waitTime >= 20.0f)
+			if (this.waitTime >= ConstantValues.Ball.ThrowMaxWait)
 			{
 				this.failedGoal = true;
 				return true;
 			}
 
-			if (this.rigidbody && rigidbody.velocity.sqrMagnitude <= 1.0f)
+			if (this.rigidbody && rigidbody.velocity.sqrMagnitude <= ConstantValues.Ball.NearStopVelocitySqrt)
 			{
 				// 2度止めないように
 				if (!this.nearStopFlag)
@@ -470,7 +470,7 @@ public class BallScript : MonoBehaviour
 				}
 				this.nearStopFlag = true;
 				this.noGoaledTime += Time.deltaTime;
-				if (this.noGoaledTime > 3.9f)
+				if (this.noGoaledTime > ConstantValues.Ball.NoGoaledWait)
 				{
 					// ゴール手前で止まってからしばらく後
 					this.failedGoal = true;
@@ -512,15 +512,15 @@ public class BallScript : MonoBehaviour
 		if (!this.goalCollision && !this.gutterFlag && this.spinCollision &&  !this.nearStopFlag)
 		{
 			// 2倍の回転を入れながら、横方向を強くしていく
-			rigidbody.angularVelocity = this.roll * 2.0f;
+			rigidbody.angularVelocity = this.roll * ConstantValues.Ball.DrySpinMulVelocity;
 
 			if (Mathf.Abs(rigidbody.velocity.x) <= 1.0f)
 			{
 				// 横方向（Ｘ軸を強くする）
-				rigidbody.AddForce(this.flickerVector * this.flickerSpeed * Time.fixedDeltaTime / 0.0166666675f, ForceMode.Acceleration);
+				rigidbody.AddForce(this.flickerVector * this.flickerSpeed * Time.fixedDeltaTime / ConstantValues.BaseFrameRate, ForceMode.Acceleration);
 
 				// 強さを徐々に強くする
-				this.flickerSpeed *= Mathf.Pow(1.03f, Time.fixedDeltaTime / 0.0166666675f);
+				this.flickerSpeed *= Mathf.Pow(ConstantValues.Ball.DrySpinMulSpeed, Time.fixedDeltaTime / ConstantValues.BaseFrameRate);
 			}
 		}
 		// 通常時
@@ -532,7 +532,7 @@ public class BallScript : MonoBehaviour
 		else
 		{
 			// ゴール後は回転をゆっくり止めていく
-			rigidbody.angularVelocity = rigidbody.angularVelocity * Mathf.Pow(0.99f, Time.deltaTime / 0.0166666675f);
+			rigidbody.angularVelocity = rigidbody.angularVelocity * Mathf.Pow(ConstantValues.Ball.SpinStopRate, Time.deltaTime / ConstantValues.BaseFrameRate);
 		}
 
         // ブロック上に乗っていたら解除
@@ -730,7 +730,7 @@ public class BallScript : MonoBehaviour
 		float accuracyAbs = Mathf.Abs(accuracyValue);
 
 		// パワー計算
-		this.speed = powerValue * 30.0f * 1.0f;
+		this.speed = powerValue * ConstantValues.Ball.SpeedPower * ConstantValues.Ball.SpeedRate;
 
 		// 飛んでいくベクトル
 		this.moveVector = Quaternion.Euler(0, directionValue, 0) * new Vector3(0, 0, -1);
@@ -742,7 +742,7 @@ public class BallScript : MonoBehaviour
 		this.moveVector.Normalize();
 
 		// 強さ調整
-		this.flickerSpeed = accuracyAbs * 0.27f * 1.0f;
+		this.flickerSpeed = accuracyAbs * ConstantValues.Ball.SpinPower * 1.0f;
 
 		// ベクトル調整
 		this.flickerVector.x = 1.0f * accuracyValue;
@@ -760,9 +760,9 @@ public class BallScript : MonoBehaviour
 		rigidbody.AddRelativeForce(this.moveVector * this.speed, ForceMode.Impulse);
 
 		// 回転量設定
-		this.roll.x = (-powerValue * 10.0f);
+		this.roll.x = (-powerValue * ConstantValues.Ball.RollPower);
 		this.roll.y = (0.0f);
-		this.roll.z = (-accuracyValue * 10.0f);
+		this.roll.z = (-accuracyValue * ConstantValues.Ball.RollPower);
 
 		// 転がるエフェクトセット
 		this.currentRollType = rollType;
