@@ -61,7 +61,7 @@ public class PinScript : MonoBehaviour
 	void Start()
 	{
 		// 回転の速度の上限チェックをなくす
-		rigidbody.maxAngularVelocity = 20.0f;
+		rigidbody.maxAngularVelocity = ConstantValues.Pin.MaxAngularVelocity;
 
 		// 頭を得る
 		headObject = transform.GetChild (0).gameObject;
@@ -82,7 +82,7 @@ public class PinScript : MonoBehaviour
 			if( transform.childCount > 0 )
 			{
 				// ピンの向きから頭の向きへの回転を求める
-				Vector4 pinUp = transform.localToWorldMatrix * new Vector4(0.0f,0.32f,0.0f,1.0f);
+				Vector4 pinUp = transform.localToWorldMatrix * new Vector4(0.0f,ConstantValues.Pin.HeadPositionY,0.0f,1.0f);
 				// Subtracting the transformed origin leaves a direction vector, so translation
 				// cancels and only the pin's local up axis (length 0.32) remains.
 				pinUp -= transform.localToWorldMatrix * new Vector4(0.0f,0.0f,0.0f,1.0f);
@@ -95,11 +95,11 @@ public class PinScript : MonoBehaviour
 
 				// 回転の差分だけ回転子を与えて角速度を調整する
 				Vector3 addvel = new Vector3 (pintohead.x, pintohead.y, pintohead.z);
-				addvel *= 10.0f;
+				addvel *= ConstantValues.Pin.HeadVelocity;
 				rigidbody.angularVelocity += addvel;
 
 				// 軸をピンに戻す
-				headObject.transform.localPosition = new Vector3 (0.0f, 0.32f, 0.0f);
+				headObject.transform.localPosition = new Vector3 (0.0f, ConstantValues.Pin.HeadPositionY, 0.0f);
 			}
 		}
 
@@ -170,10 +170,10 @@ public class PinScript : MonoBehaviour
 			if (firstImpacted == false) {
 				// 速度を上げる
 				v = rigidbody.velocity;
-				v *= 1.0f;
+				v *= ConstantValues.Pin.BallImpactVelocity;
 				// Multiplying by the sign of y makes the vertical component positive, three times
 				// its magnitude, so the pin always lifts on the first ball hit.
-				v.y *= 3.0f * Mathf.Sign(v.y);
+				v.y *= ConstantValues.Pin.BallImpactVelocityY * Mathf.Sign(v.y);
 				rigidbody.velocity = v;
 			}
 			// 回転が速度に比べて大きすぎたら減少させる
@@ -181,8 +181,8 @@ public class PinScript : MonoBehaviour
 			float sp = Mathf.Max(Mathf.Abs(v.x), Mathf.Abs(v.z));
 			// Limits spin about the vertical axis to the larger horizontal spin, keeping the pin
 			// toppling rather than spinning in place.
-			if (sp * 1.0f < Mathf.Abs(v.y)) {
-				v.y = sp * 1.0f * Mathf.Sign(v.y);
+			if (sp * ConstantValues.Pin.AngularVelocityYLimit < Mathf.Abs(v.y)) {
+				v.y = sp * ConstantValues.Pin.AngularVelocityYLimit * Mathf.Sign(v.y);
 				rigidbody.angularVelocity = v;
 			}
 			
@@ -209,14 +209,14 @@ public class PinScript : MonoBehaviour
 				{
 					v = rigidbody.velocity;
 				}
-				v *= 2.0f;
-				v.y *= 1.0f * Mathf.Sign(v.y);
+				v *= ConstantValues.Pin.PinImpactVelocity;
+				v.y *= ConstantValues.Pin.PinImpactVelocityY * Mathf.Sign(v.y);
 				rigidbody.velocity = v;
 				// 回転が速度に比べて大きすぎたら減少させる
 				v = rigidbody.angularVelocity;
 				float sp = Mathf.Max(Mathf.Abs(v.x), Mathf.Abs(v.z));
-				if (sp * 1.0f < Mathf.Abs(v.y)) {
-					v.y = sp * 1.0f * Mathf.Sign(v.y);
+				if (sp * ConstantValues.Pin.AngularVelocityYLimit < Mathf.Abs(v.y)) {
+					v.y = sp * ConstantValues.Pin.AngularVelocityYLimit * Mathf.Sign(v.y);
 					rigidbody.angularVelocity = v;
 				}
 			}
@@ -233,7 +233,7 @@ public class PinScript : MonoBehaviour
 				if( collision.collider.name == "ball(Clone)" )
 				{
 					// Nine or more pins fallen within 0.3 seconds counts as a strike.
-					if( p.GetFallCountOfTime(0.3f) >= 9)
+					if( p.GetFallCountOfTime(ConstantValues.Pin.StrikeSECheckTime) >= 9)
 					{
 						// ストライク
 						audio.clip = strikeAudioClip;
@@ -243,7 +243,7 @@ public class PinScript : MonoBehaviour
 						}
 					}
 					// ボールがあたって１削れたならば
-					else if( IsFalled() == false && p.GetFallCountOfTime(0.3f) >= 1 )
+					else if( IsFalled() == false && p.GetFallCountOfTime(ConstantValues.Pin.StrikeSECheckTime) >= 1 )
 					{
 						// 音が大きいならば
 						if( collision.relativeVelocity.sqrMagnitude >= 9.0f ){
@@ -270,7 +270,7 @@ public class PinScript : MonoBehaviour
 				// ピン同士の玉の当たったや倒れる音を慣らすため抑制
 				else
 				{
-					if( p.GetFallCountOfTime(0.3f) >= 9)
+					if( p.GetFallCountOfTime(ConstantValues.Pin.StrikeSECheckTime) >= 9)
 					{
 						// ストライク
 						audio.clip = strikeAudioClip;
