@@ -20,10 +20,10 @@ public class PinsScript : MonoBehaviour
     /// </summary>
     Vector3[] positionList =
     {
-		new Vector3(0.0f, -0.01984613f, 0.0f),
-		new Vector3(0.153f, -0.01984613f, -0.264f),		new Vector3(-0.153f, -0.01984613f, -0.264f),
-		new Vector3(0.305f, -0.01984613f, -0.529f),		new Vector3(0.0f, -0.01984613f, -0.529f),		new Vector3(-0.305f, -0.01984613f, -0.529f),
-		new Vector3(0.458f, -0.01984613f, -0.793f),		new Vector3(0.153f, -0.01984613f, -0.793f),		new Vector3(-0.153f, -0.01984613f, -0.793f),		new Vector3(-0.458f, -0.01984613f, -0.793f)
+		new Vector3(0.0f, ConstantValues.Pin.StanbyPosY, 0.0f),
+		new Vector3(0.153f, ConstantValues.Pin.StanbyPosY, -0.264f),		new Vector3(-0.153f, ConstantValues.Pin.StanbyPosY, -0.264f),
+		new Vector3(0.305f, ConstantValues.Pin.StanbyPosY, -0.529f),		new Vector3(0.0f, ConstantValues.Pin.StanbyPosY, -0.529f),		new Vector3(-0.305f, ConstantValues.Pin.StanbyPosY, -0.529f),
+		new Vector3(0.458f, ConstantValues.Pin.StanbyPosY, -0.793f),		new Vector3(0.153f, ConstantValues.Pin.StanbyPosY, -0.793f),		new Vector3(-0.153f, ConstantValues.Pin.StanbyPosY, -0.793f),		new Vector3(-0.458f, ConstantValues.Pin.StanbyPosY, -0.793f)
     };
 	/// <summary>
 	/// Per-row value handed to each pin; the front pin gets 0.75, the back row 1.0.
@@ -170,7 +170,7 @@ public class PinsScript : MonoBehaviour
 					pinName = "pin002";
 				}
 				// レア排出なら金ピンになる、1ゲームでは1本までしか出ない(mission除く)
-				else if (!isReplayFlag && !goldInsertedFlag && value <= 0.01f && Random.value <= 0.1f) {
+				else if (!isReplayFlag && !goldInsertedFlag && value <= ConstantValues.Pin.GoldAppearance && Random.value <= 0.1f) {
 					// At most one gold pin per rack, even though the per-pin roll repeats.
 					goldInsertedFlag = true;
 					if (pin != null) {
