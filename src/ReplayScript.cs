@@ -71,6 +71,6 @@ public class ReplayScript {
 		gameCameraScript.Replay(replayTime);
 		// Replay clock advances at half the frame time, so one second of play takes two seconds to
 		// replay.
-		replayTime	+= Time.deltaTime*0.5f;
+		replayTime	+= Time.deltaTime*ConstantValues.Replay.ReplaySpeed;
 	}
 }
