@@ -111,7 +111,7 @@ public class PinsScript : MonoBehaviour
 		int i = 0;
 		
 		// With mission info set, pink and gold pins are never drawn.
-		bool isReplayFlag		= (GlobalScript.Instance.matchInfo.missionInfo != null) ? true : false;
+		bool isMissionFlag		= (GlobalScript.Instance.matchInfo.missionInfo != null) ? true : false;
 		bool goldInsertedFlag	= false;
 		
 		// 金ピンを出す率はかなり低い。
@@ -126,7 +126,7 @@ public class PinsScript : MonoBehaviour
 			// ピンク(専用ピン)か通常ピンか
 			for(i=0; i<10; i++) {
 				// pinkPins above 10 behaves as 10; zero or negative gives no pink pins.
-				if (isReplayFlag==false && pinkPins > i) {
+				if (isMissionFlag==false && pinkPins > i) {
 					pinkFlags[i] = true;
 				} else {
 					pinkFlags[i] = false;
@@ -170,7 +170,7 @@ public class PinsScript : MonoBehaviour
 					pinName = "pin002";
 				}
 				// レア排出なら金ピンになる、1ゲームでは1本までしか出ない(mission除く)
-				else if (!isReplayFlag && !goldInsertedFlag && value <= ConstantValues.Pin.GoldAppearance && Random.value <= 0.1f) {
+				else if (!isMissionFlag && !goldInsertedFlag && value <= ConstantValues.Pin.GoldAppearance && Random.value <= 0.1f) {
 					// At most one gold pin per rack, even though the per-pin roll repeats.
 					goldInsertedFlag = true;
 					if (pin != null) {
@@ -465,22 +465,22 @@ public class PinsScript : MonoBehaviour
 	// 倒されたピンの数
 	public int GetFallCount()
 	{
-		int i = 0, goCount = 0;
+		int i = 0, count = 0;
 		foreach (GameObject obj in pinObjects) {
 			if (obj == null) {
 				continue;
 			}
 			if (IsFallPin(i)) {
-				goCount++;
+				count++;
 			}
 			i++;
 		}
-		return goCount;
+		return count;
 	}
 	// 倒されたピンの数(ピンク色)
 	public int GetFallPinkPinsCount()
 	{
-		int i = 0, goCount = 0;
+		int i = 0, count = 0;
 		foreach (GameObject obj in pinObjects) {
 			if (obj == null) {
 				continue;
@@ -492,21 +492,21 @@ public class PinsScript : MonoBehaviour
 				continue;
 			}
 			if (IsFallPinkPin(i)) {
-				goCount++;
+				count++;
 			}
 			i++;
 		}
-		return goCount;
+		return count;
 	}
 	// 倒されたピンの数(金ピン)
 	public int GetFallGoldPinsCount()
 	{
-		int i = 0;
+		int count = 0;
 		// Returns 0 or 1, since a rack holds at most one gold pin.
 		if (IsFallGoldPin(true)) {
-			i++;
+			count++;
 		}
-		return i;
+		return count;
 	}
 	// ピンが倒れているかどうかをフラグで取得(ピンの番号がそのまま使える)
 	public int GetFallFlag()
