@@ -126,10 +126,10 @@ public class GameMatchUI : MonoBehaviour {
         }
 
         //ゲーム制御オブジェクトをアクティブな初めてのものを代入
-        GameObject Scripts = GameObject.Find("MatchMaker");
-        if (Scripts != null)
+        GameObject matchMaker = GameObject.Find("MatchMaker");
+        if (matchMaker != null)
         {
-            gameScript = Scripts.GetComponent<GameScript>();
+            gameScript = matchMaker.GetComponent<GameScript>();
         }
 
         SetUp();
@@ -173,10 +173,10 @@ public class GameMatchUI : MonoBehaviour {
         if (createdFlag == false)
         {
             //ゲーム制御オブジェクトをアクティブな初めてのものを代入
-            GameObject Scripts = GameObject.Find("MatchMaker");
-            if (Scripts != null)
+            GameObject matchMaker = GameObject.Find("MatchMaker");
+            if (matchMaker != null)
             {
-                gameScript = Scripts.GetComponent<GameScript>();
+                gameScript = matchMaker.GetComponent<GameScript>();
             }
 
             SetUp();
@@ -440,10 +440,10 @@ public class GameMatchUI : MonoBehaviour {
         if (gameScript == null)
         {
             //ゲーム制御オブジェクトをアクティブな初めてのものを代入
-            GameObject Scripts = GameObject.Find("MatchMaker");
-            if (Scripts != null)
+            GameObject matchMaker = GameObject.Find("MatchMaker");
+            if (matchMaker != null)
             {
-                gameScript = Scripts.GetComponent<GameScript>();
+                gameScript = matchMaker.GetComponent<GameScript>();
             }
             if (gameScript == null)
             {
@@ -821,13 +821,13 @@ public class GameMatchUI : MonoBehaviour {
     /// </summary>
     public static void CurrentUpdates()
     {
-        GameObject gmuIObj = GameObject.Find("GameMatchUI");
-        if (gmuIObj != null)
+        GameObject gameMatchUIObject = GameObject.Find("GameMatchUI");
+        if (gameMatchUIObject != null)
         {
-            GameMatchUI gmuIS = gmuIObj.GetComponent<GameMatchUI>();
-            if (gmuIS != null)
+            GameMatchUI gameMatchUI = gameMatchUIObject.GetComponent<GameMatchUI>();
+            if (gameMatchUI != null)
             {
-                gmuIS.ViewUpdate();
+                gameMatchUI.ViewUpdate();
             }
         }
     }
