@@ -56,7 +56,7 @@ public class GameMatchUI : MonoBehaviour {
     /// <summary>
     ///  各プレイヤーの合計スコアのラベルを入れている変数
     /// </summary>
-    private UILabel[] playersTotalLabel = new UILabel[2];
+    private UILabel[] playersTotalLabel = new UILabel[ConstantValues.MaxPlayerNumber];
 
     /// <summary>
     ///  各プレイヤーのフレーム・点数のラベルを入れている変数
@@ -113,7 +113,7 @@ public class GameMatchUI : MonoBehaviour {
         {
             // The last frame is turned off only when the mission disables it and plays fewer than
             // 10 frames; a 10-frame mission always keeps it.
-            if (!GlobalScript.Instance.matchInfo.missionInfo.lastFrameEnable && GlobalScript.Instance.matchInfo.missionInfo.frameNumber < 10)
+            if (!GlobalScript.Instance.matchInfo.missionInfo.lastFrameEnable && GlobalScript.Instance.matchInfo.missionInfo.frameNumber < ConstantValues.MaxFrameNumber)
             {
                 useLastFrame = false;
             }
@@ -293,7 +293,7 @@ public class GameMatchUI : MonoBehaviour {
                 }
 
 	            int index = 0;
-                for (int j = 0; j < 10; j++)
+                for (int j = 0; j < ConstantValues.MaxFrameNumber; j++)
                 {
                     tempObject = GameObject.Find("ScoreBoard" + (i + 1).ToString() + "P/Position/Score Panel/ScrollList/Grid/Item" + (j + 1).ToString("00"));
                     if (tempObject != null)
@@ -303,7 +303,7 @@ public class GameMatchUI : MonoBehaviour {
                         // place of the final frame being played.
                         if (useLastFrame == true)
                         {
-                            if (j + 1 == 10)
+                            if (j + 1 == ConstantValues.MaxFrameNumber)
                             {
                                 tempObject.SetActive(true);
                             }
@@ -350,7 +350,7 @@ public class GameMatchUI : MonoBehaviour {
 
                     // Frames not yet reached get no labels, except the tenth, which keeps its
                     // labels whenever it is reached here.
-                    if (j + 1 != 10 && tempPlayer.score.lastFrameNumber <= j)
+                    if (j + 1 != ConstantValues.MaxFrameNumber && tempPlayer.score.lastFrameNumber <= j)
                     {
                         continue;
                     }
@@ -483,7 +483,7 @@ public class GameMatchUI : MonoBehaviour {
             }
 
             //各フレームの点数の反映
-            for (int j = 0; j < 10; j++)
+            for (int j = 0; j < ConstantValues.MaxFrameNumber; j++)
             {
                 string firstText = string.Empty;
                 string secondText = string.Empty;
