@@ -178,7 +178,7 @@ public class InputThrowScript : MonoBehaviour
 				// Horizontal movement is a fraction of screen width; 0.005 is half a percent, e.g.
 				// 5 px on a 1000 px wide screen.
 				move.x /= Screen.width;
-				if(Mathf.Abs(move.x) >= 0.005f)
+				if(Mathf.Abs(move.x) >= ConstantValues.Input.SwipeMove)
 				{
 					moveDirection += move.x;
 					touchTime = 0f;	// 2本指同時移動対策.
@@ -218,7 +218,7 @@ public class InputThrowScript : MonoBehaviour
 
 			// Keyboard axis is scaled to match the touch threshold, so full deflection moves as
 			// much as the smallest counted slide.
-			moveDirection = Input.GetAxis("Horizontal") * 0.005f;
+			moveDirection = Input.GetAxis("Horizontal") * ConstantValues.Input.SwipeMove;
 		}
 
 		// 球体回転.
@@ -315,7 +315,7 @@ public class InputThrowScript : MonoBehaviour
 				tweenPowerFactor = powerValue;
 				bool playSound = useSound && base.audio != null && GlobalScript.Instance.IsSound;
 				// Power of 0.98 or more is rounded up to exactly 1 and plays the max cue.
-				if(powerValue >= 0.98f)
+				if(powerValue >= ConstantValues.Input.PowerMaxTolerance)
 				{
 					if(playSound) base.audio.PlayOneShot(power02SFX);
 					powerValue = 1f;
@@ -338,7 +338,7 @@ public class InputThrowScript : MonoBehaviour
 				accuracyValue = GetGaugeSpinValue();
 				bool playSound = useSound && base.audio != null && GlobalScript.Instance.IsSound;
 				// Spin within ±0.02 of center snaps to 0 with the max cue.
-				if(Mathf.Abs(accuracyValue) <= 0.02f)
+				if(Mathf.Abs(accuracyValue) <= ConstantValues.Input.SpinMaxTolerance)
 				{
 					if(playSound) base.audio.PlayOneShot(power02SFX);
 					accuracyValue = 0f;
@@ -369,8 +369,8 @@ public class InputThrowScript : MonoBehaviour
 	public void Setting(string srcTextureName, bool autoControl)
 	{
 		textureName = srcTextureName;
-		powerGaugeSpeed = 2f;
-		spinGaugeSpeed = 2f;
+		powerGaugeSpeed = ConstantValues.Input.InputPowerGaugeSpeed;
+		spinGaugeSpeed = ConstantValues.Input.InputSpinGaugeSpeed;
 
 		Reset();
 
