@@ -110,7 +110,7 @@ public class GameCameraScript : MonoBehaviour
 			microphoneCounter	+= Time.deltaTime;
 			// The microphone is polled only every 0.5 s; puffFlag holds its last reading between
 			// polls.
-			if(microphoneCounter>0.5f){
+			if(microphoneCounter>ConstantValues.Camera.MicrophoneTime){
 				microphoneCounter	= 0.0f;
 				if( SceneFlow.GetGlobalObjects() != null ){
 					puffFlag	= SceneFlow.GetGlobalObjects().GetPuffMicrophone();
@@ -175,14 +175,14 @@ public class GameCameraScript : MonoBehaviour
 
 		case PlayerInfo.State.Input2Throw:
 			if(!animation.IsPlaying("GaugeCamera")){
-				animation.CrossFade("GaugeCamera", 0.7f);
+				animation.CrossFade("GaugeCamera", ConstantValues.Camera.GaugeFadeTime);
 			}
 			transform.parent.localPosition	= Vector3.Lerp( transform.parent.localPosition, new Vector3(playerPositionX - 0.2f, 0.0f, transform.parent.localPosition.z), 0.13f);
 			break;
 
 		case PlayerInfo.State.PlayerThrowAnimation:
 			if(!animation.IsPlaying("ThrowingCamera")){
-				animation.CrossFade("ThrowingCamera", 1000 / 1000.0f);
+				animation.CrossFade("ThrowingCamera", ConstantValues.Camera.ThrowingFadeTime);
 			}
 
 			// Reset every frame of the throw animation, so the Throw state starts from the camera
@@ -205,13 +205,13 @@ public class GameCameraScript : MonoBehaviour
 			// Ball speed along -z picks a target FOV tier (29, 54.5, 80). Max() means the view
 			// only widens during a throw, never narrows if the ball slows.
 			if( -(ballObject.rigidbody.velocity.z) < 5.5f ){
-				maxFov	= Mathf.Max( maxFov, 29.0f);
+				maxFov	= Mathf.Max( maxFov, ConstantValues.Camera.BaseFOV);
 			}
 			else if( -(ballObject.rigidbody.velocity.z) < 9.3f ){
 				maxFov	= Mathf.Max( maxFov, 54.5f);
 			}
 			else{
-				maxFov	= Mathf.Max( maxFov, 80.0f);
+				maxFov	= Mathf.Max( maxFov, ConstantValues.Camera.MaxFOV);
 			}
 			// Exponential ease from the previous FOV toward maxFov at rate 1.2/s; e.g. preFov 30,
 			// maxFov 80, dt 0.016 gives 30.96. preFov carries the eased value to the next frame.
