@@ -62,7 +62,7 @@ public class CamerasScript : MonoBehaviour
         }
         else
         {
-            float aspect = (float)Screen.width / (float)Screen.height;
+            float aspect = (float)Screen.width / Screen.height;
             gameCamera.rect = new Rect(0f, 0f, 1f, 1f);
             // The height is the width scaled by the aspect so the wipe comes out square in pixels;
             // at 1920x1080, aspect 1.78 gives a 0.3 x 0.53 rect, or 576 x 576 pixels.
