@@ -245,39 +245,39 @@ public class CharactorSelect : MonoBehaviour {
 
 	private void TouchCharactor () {
 		PlayerScript currentPlayerScript = null;
-		GameObject camera1 = GameObject.Find("Main Camera");
-		if(camera1 != null)
+		GameObject mainCameraObject = GameObject.Find("Main Camera");
+		if(mainCameraObject != null)
 		{
-			Camera cameraObject = camera1.GetComponent<Camera>();
-			if(cameraObject != null)
+			Camera mainCamera = mainCameraObject.GetComponent<Camera>();
+			if(mainCamera != null)
 			{
 				if(Input.touchCount == 1)
 				{
 					if(Input.touches[0].phase == TouchPhase.Began)
 					{
-						Ray ray = cameraObject.ScreenPointToRay(Input.touches[0].position);
+						Ray ray = mainCamera.ScreenPointToRay(Input.touches[0].position);
 						// All hits are checked; the last qualifying collider along the ray wins.
-						RaycastHit[] rycastHits = Physics.RaycastAll(ray.origin, ray.direction, float.PositiveInfinity);
-						foreach(RaycastHit rycastHit in rycastHits)
+						RaycastHit[] raycastHits = Physics.RaycastAll(ray.origin, ray.direction, float.PositiveInfinity);
+						foreach(RaycastHit raycastHit in raycastHits)
 						{
-							if(rycastHit.collider.gameObject.layer == 10)
+							if(raycastHit.collider.gameObject.layer == 10)
 							{
 								continue;
 							}
 							// The front face only reacts to the breast bone collider and the back
 							// face only to the waist collider.
-							if(touchFrontFace == true && rycastHit.collider.name != "Skl_breast")
+							if(touchFrontFace == true && raycastHit.collider.name != "Skl_breast")
 							{
 								continue;
 							}
-							if(touchFrontFace == false && rycastHit.collider.name != "Skl_waist")
+							if(touchFrontFace == false && raycastHit.collider.name != "Skl_waist")
 							{
 								continue;
 							}
 							currentPlayerScript = null;
 							// Climbs parents from the hit collider to find the PlayerScript at the
 							// model root.
-							for(Transform target = rycastHit.transform; target != null; target = target.parent)
+							for(Transform target = raycastHit.transform; target != null; target = target.parent)
 							{
 								currentPlayerScript = target.GetComponent<PlayerScript>();
 								if(currentPlayerScript != null)
