@@ -255,28 +255,28 @@ public class P1SelectMenu : MonoBehaviour
 	/// </summary>
 	void NextCharactorIndex()
 	{
-		bool flag = false;
+		bool found = false;
 		do{
 			do{
 				selectCharactorIndex++;
 				if(selectCharactorIndex >= 3)
 					selectCharactorIndex = 0;
 				if(GlobalScript.Instance.matchInfo.playerAI[selectPlayerIndex] && selectPlayerIndex != 0){
-					flag = true;
+					found = true;
 					break;
 				}
 				foreach(GearsInfo gears in GlobalScript.Instance.personalInfo.gearsList){
 					if(gears == null)continue;
 					if(gears.itemInfo.goodsType != GoodsInfo.GoodsType.Charactor)continue;
 					if(gears.itemInfo.serial == selectCharactorIndex){
-						flag = true;
+						found = true;
 						break;
 					}
 				}
-				if(flag)break;
+				if(found)break;
 			}
 			while(selectCharactorIndex != 0);
-		}while(!flag);
+		}while(!found);
 		GlobalScript.Instance.matchInfo.playersCharactorIndex[selectPlayerIndex] = selectCharactorIndex;
 		if(selectPlayerIndex == 0)GlobalScript.Instance.SelectionCharactorIndex = selectCharactorIndex;
 	}
@@ -286,28 +286,28 @@ public class P1SelectMenu : MonoBehaviour
 	/// </summary>
 	void PrevCharactorIndex()
 	{
-		bool flag = false;
+		bool found = false;
 		do{
 			do{
 				selectCharactorIndex--;
 				if(selectCharactorIndex < 0)
 					selectCharactorIndex = 2;
 				if(GlobalScript.Instance.matchInfo.playerAI[selectPlayerIndex] && selectPlayerIndex != 0){
-					flag = true;
+					found = true;
 					break;
 				}
 				foreach(GearsInfo gears in GlobalScript.Instance.personalInfo.gearsList){
 					if(gears == null)continue;
 					if(gears.itemInfo.goodsType != GoodsInfo.GoodsType.Charactor)continue;
 					if(gears.itemInfo.serial == selectCharactorIndex){
-						flag = true;
+						found = true;
 						break;
 					}
 				}
-				if(flag)break;
+				if(found)break;
 			}
 			while(selectCharactorIndex != 0);
-		}while(!flag);
+		}while(!found);
 		GlobalScript.Instance.matchInfo.playersCharactorIndex[selectPlayerIndex] = selectCharactorIndex;
 		if(selectPlayerIndex == 0)GlobalScript.Instance.SelectionCharactorIndex = selectCharactorIndex;
 	}
