@@ -63,13 +63,13 @@ public class CharactorMenu : MonoBehaviour {
                 itemButton.collider.enabled = false;
             }
             foreach(Transform item in itemButton.transform) {
-                UIWidget UI = item.gameObject.GetComponent<UIWidget>();
-                if(UI == null)
+                UIWidget widget = item.gameObject.GetComponent<UIWidget>();
+                if(widget == null)
                     continue;
                 if(itemflag) {
-                    UI.color = Color.white;
+                    widget.color = Color.white;
                 } else {
-                    UI.color = Color.gray;
+                    widget.color = Color.gray;
                 }
             }
         }
@@ -122,7 +122,7 @@ public class CharactorMenu : MonoBehaviour {
         // costumesName is a comma-separated list of entries. Only the text after the last ':' of
         // each entry is compared, case-insensitively, with the gear's resource name to mark it as
         // worn.
-        string[] wareName = charactorInfo.costumesName.Split(',');
+        string[] costumeEntries = charactorInfo.costumesName.Split(',');
         foreach(GearsInfo gearsInfo in GlobalScript.Instance.personalInfo.gearsList) {
             if(gearsInfo == null)
                 continue;
@@ -133,8 +133,8 @@ public class CharactorMenu : MonoBehaviour {
                 continue;
             string gearsResourceName = gearsInfo.itemInfo.resourceName.ToLower();
             if(gearsInfo.itemInfo.goodsType == GoodsInfo.GoodsType.Costume) {
-                foreach(string ware in wareName) {
-                    string[] datas = ware.Split(':');
+                foreach(string costumeEntry in costumeEntries) {
+                    string[] datas = costumeEntry.Split(':');
                     if(gearsResourceName == datas[datas.Length- 1].ToLower()) {
                         gearsInfo.inUse = true;
                         break;
@@ -168,19 +168,19 @@ public class CharactorMenu : MonoBehaviour {
             // index-for-index only when every prefab instance has children.
             currentGearsInfo.Add(gearsInfo);
 
-            GameObject gameObject = Instantiate(gearsItemPrefab) as GameObject;
-            if(gameObject != null && gameObject.transform.childCount > 0) {
+            GameObject gearsItemObject = Instantiate(gearsItemPrefab) as GameObject;
+            if(gearsItemObject != null && gearsItemObject.transform.childCount > 0) {
                 // j counts every listed entry, so the "N" in the object name is the index into
                 // currentGearsInfo that the click handler later parses back. Each row sits 120
                 // units below the previous one, for example row 3 at y = -360.
-                gameObject.name = gearsItemPrefab.name + " " + j.ToString();
-                gameObject.transform.parent = gearsGrid.transform;
-                gameObject.transform.localPosition = new Vector3(0, j * -120);
-                gameObject.transform.localRotation = Quaternion.identity;
-                gameObject.transform.localScale = Vector3.one;
+                gearsItemObject.name = gearsItemPrefab.name + " " + j.ToString();
+                gearsItemObject.transform.parent = gearsGrid.transform;
+                gearsItemObject.transform.localPosition = new Vector3(0, j * -120);
+                gearsItemObject.transform.localRotation = Quaternion.identity;
+                gearsItemObject.transform.localScale = Vector3.one;
 
                 ConfirmData confData = new ConfirmData();
-                foreach(Transform child in gameObject.transform) {
+                foreach(Transform child in gearsItemObject.transform) {
                     UILabel label = child.GetComponent<UILabel>();
                     UISprite sprite = child.GetComponent<UISprite>();
                     switch(child.name) {
@@ -554,7 +554,7 @@ public class CharactorMenu : MonoBehaviour {
             return;
         // Arrows are ignored while the split camera is not fully at 1.0, that is, while a
         // costume-change split is on screen.
-        bool flag = splitCameraScript.splitValue != 1.0f;
+        bool splitOnScreen = splitCameraScript.splitValue != 1.0f;
         switch(buttonName) {
             // Backボタンを押した時の時の処理始まり
             case "Back Button": {
@@ -627,7 +627,7 @@ public class CharactorMenu : MonoBehaviour {
                 break;
             case "Left Button": {
                     //フレームも含めて
-                    if(selectCondition == 0 && flag == false) {
+                    if(selectCondition == 0 && splitOnScreen == false) {
                         selectCondition = 1;
                         if(this.audio) {
                             this.audio.Play();
@@ -637,7 +637,7 @@ public class CharactorMenu : MonoBehaviour {
                 break;
             case "Right Button": {
                     //フレームも含めて
-                    if(selectCondition == 0 && flag == false) {
+                    if(selectCondition == 0 && splitOnScreen == false) {
                         selectCondition = 11;
                         if(this.audio) {
                             this.audio.Play();
@@ -936,7 +936,7 @@ public class CharactorMenu : MonoBehaviour {
     /// global selection.
     /// </summary>
     private void NextCharactorIndex () {
-        bool flag = false;
+        bool found = false;
         do {
             do {
                 selectCharactorIndex++;
@@ -949,15 +949,15 @@ public class CharactorMenu : MonoBehaviour {
                     if(gearsInfo.itemInfo.goodsType != GoodsInfo.GoodsType.Charactor)
                         continue;
                     if(gearsInfo.itemInfo.serial == selectCharactorIndex) {
-                        flag = true;
+                        found = true;
                         break;
                     }
                 }
-                if(flag) {
+                if(found) {
                     break;
                 }
             } while(selectCharactorIndex != 0);     // インデックスを一周
-        } while(flag == false);
+        } while(found == false);
 
         // 保存しておく
         GlobalScript.Instance.matchInfo.playersCharactorIndex[0] = selectCharactorIndex;
@@ -969,7 +969,7 @@ public class CharactorMenu : MonoBehaviour {
     /// rule that at least one owned Charactor serial in 0..2 must exist, or the loop never ends.
     /// </summary>
     private void PrevCharactorIndex () {
-        bool flag = false;
+        bool found = false;
         do {
             do {
                 selectCharactorIndex--;
@@ -982,15 +982,15 @@ public class CharactorMenu : MonoBehaviour {
                     if(gearsInfo.itemInfo.goodsType != GoodsInfo.GoodsType.Charactor)
                         continue;
                     if(gearsInfo.itemInfo.serial == selectCharactorIndex) {
-                        flag = true;
+                        found = true;
                         break;
                     }
                 }
-                if(flag) {
+                if(found) {
                     break;
                 }
             } while(selectCharactorIndex != 0);     // インデックスを一周
-        } while(flag == false);
+        } while(found == false);
 
         // 保存しておく
         GlobalScript.Instance.matchInfo.playersCharactorIndex[0] = selectCharactorIndex;
