@@ -134,7 +134,7 @@ public class PlayerScript : MonoBehaviour
 	{
 		throwedNow	= false;
 		// Standing spot: ballPosX across, 3.8 down the lane, facing back along it.
-		transform.localPosition = new Vector3(ballPosX, 0, 3.8f);
+		transform.localPosition = new Vector3(ballPosX, 0, ConstantValues.Player.StandbyPosZ);
 		transform.localRotation = Quaternion.Euler(0, 180, 0);
 		transform.FindChild("Skl_root").localRotation = Quaternion.Euler(0, 0, 0);
 
@@ -164,7 +164,7 @@ public class PlayerScript : MonoBehaviour
 		
 		float x = transform.localPosition.x + addX;
 		// Side movement is held to 0.55 on either side of ballPosX, e.g. -0.35 to 0.75 with 0.2.
-		x = Mathf.Clamp(x, -0.55f + ballPosX, 0.55f + ballPosX);
+		x = Mathf.Clamp(x, -ConstantValues.Player.StepLimitValue + ballPosX, ConstantValues.Player.StepLimitValue + ballPosX);
 		transform.localPosition = new Vector3(x, transform.localPosition.y, transform.localPosition.z);
 	}
 
@@ -314,7 +314,7 @@ public class PlayerScript : MonoBehaviour
 			break;
 		case AnimationState.Throw:
 			// PlayNow cuts in with a 0.1 second fade, then ThrowLoop is queued to hold the pose.
-			animation.CrossFadeQueued("Throw",0.1f,QueueMode.PlayNow);
+			animation.CrossFadeQueued("Throw",ConstantValues.Player.ThrowAnimationFade,QueueMode.PlayNow);
 			animation.PlayQueued("ThrowLoop");
 			CostumeChangeReaction(true);
 			break;
@@ -348,7 +348,7 @@ public class PlayerScript : MonoBehaviour
 			CostumeChangeReaction(true);
 			break;
 		case AnimationState.TouchingEnd:
-			animation.CrossFade("TouchingEnd", 0.1f);
+			animation.CrossFade("TouchingEnd", ConstantValues.Player.TouchAnimationFade);
 			animation.PlayQueued("Charaselect");
 			CostumeChangeReaction(true);
 			break;
