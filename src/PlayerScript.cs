@@ -42,18 +42,18 @@ public class PlayerScript : MonoBehaviour
 		charactorInfo				= new CharactorInfo2();
 		charactorInfo.Copy(GlobalScript.Instance.defaultCharactorsInfo[charactorIndex]);
 
-		ballPosX	= 0.2f;
+		ballPosX	= ConstantValues.Player.playerBallPosX;
 		
 		{
 			switch (charactorIndex) {
 			case 0:
-				this.ballPosX = 0.2f;
+				this.ballPosX = ConstantValues.Player.player0BallPosX;
 				break;
 			case 1:
-				this.ballPosX = 0.2f;
+				this.ballPosX = ConstantValues.Player.player1BallPosX;
 				break;
 			case 2:
-				this.ballPosX = 0.2f;
+				this.ballPosX = ConstantValues.Player.player2BallPosX;
 				break;
 			}
 		}
