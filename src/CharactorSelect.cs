@@ -78,7 +78,7 @@ public class CharactorSelect : MonoBehaviour {
 		currentCharactor = null;
 		// Only indices 0 to 2 are loaded; anything else leaves no character shown, after the old
 		// one has already been destroyed.
-		if(targetIndex < 0 || targetIndex >= 3)
+		if(targetIndex < 0 || targetIndex >= ConstantValues.CharactorNumber)
 		{
 			return;
 		}
@@ -366,9 +366,9 @@ public class CharactorSelect : MonoBehaviour {
 			{
 				// Touching the AI raises its power, spin and technique to 1000 on the instance
 				// copy only.
-				GetCurrentPlayerScript().charactorInfo.power = 1000;
-				GetCurrentPlayerScript().charactorInfo.spin = 1000;
-				GetCurrentPlayerScript().charactorInfo.technique = 1000;
+				GetCurrentPlayerScript().charactorInfo.power = ConstantValues.StatusMaxValue;
+				GetCurrentPlayerScript().charactorInfo.spin = ConstantValues.StatusMaxValue;
+				GetCurrentPlayerScript().charactorInfo.technique = ConstantValues.StatusMaxValue;
 			}
 
 			touchingCount++;
