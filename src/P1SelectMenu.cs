@@ -51,7 +51,7 @@ public class P1SelectMenu : MonoBehaviour
 		}
 		// AI opponents (any player but the first) can use all 3 characters whether owned or not.
 		if(GlobalScript.Instance.matchInfo.playerAI[selectPlayerIndex] && selectPlayerIndex != 0)
-			selectableNumber = 3;
+			selectableNumber = ConstantValues.CharactorNumber;
 	}
 
 	public void ArrawChange()
@@ -63,7 +63,7 @@ public class P1SelectMenu : MonoBehaviour
 			selectableNumber++;
 		}
 		if(GlobalScript.Instance.matchInfo.playerAI[selectPlayerIndex] && selectPlayerIndex != 0)
-			selectableNumber = 3;
+			selectableNumber = ConstantValues.CharactorNumber;
 		// Arrows only appear when there is more than one choice.
 		if(selectableNumber > 1){
 			leftButtonObject.SetActive(true);
@@ -259,7 +259,7 @@ public class P1SelectMenu : MonoBehaviour
 		do{
 			do{
 				selectCharactorIndex++;
-				if(selectCharactorIndex >= 3)
+				if(selectCharactorIndex >= ConstantValues.CharactorNumber)
 					selectCharactorIndex = 0;
 				if(GlobalScript.Instance.matchInfo.playerAI[selectPlayerIndex] && selectPlayerIndex != 0){
 					found = true;
