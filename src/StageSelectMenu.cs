@@ -124,11 +124,11 @@ public class StageSelectMenu : MonoBehaviour
 				// Left steps the index up and wraps from 2 to 0. For example, from page 2 it goes
 				// to 3, then to 0.
 				GlobalScript.Instance.matchInfo.stageIndex++;
-				if (GlobalScript.Instance.matchInfo.stageIndex >= 3)
+				if (GlobalScript.Instance.matchInfo.stageIndex >= ConstantValues.StageNumber)
 				{
 					GlobalScript.Instance.matchInfo.stageIndex = 0;
 				}
-				GlobalScript.Instance.matchInfo.stageIndex = GlobalScript.Instance.matchInfo.stageIndex % 3;
+				GlobalScript.Instance.matchInfo.stageIndex = GlobalScript.Instance.matchInfo.stageIndex % ConstantValues.StageNumber;
 
 				GlobalScript.Instance.matchInfo.stageIndex = Mathf.Clamp(GlobalScript.Instance.matchInfo.stageIndex, 0, 2);
 
