@@ -290,46 +290,46 @@ public class CharactorMenu : MonoBehaviour {
                 loveDef += deltaLove;
             }
             powerDef = Mathf.Max(powerDef, 100);
-            delPower = Mathf.Min(delPower, 1000);
+            delPower = Mathf.Min(delPower, ConstantValues.StatusMaxValue);
             spinDef = Mathf.Max(spinDef, 100);
-            delSpin = Mathf.Min(delSpin, 1000);
+            delSpin = Mathf.Min(delSpin, ConstantValues.StatusMaxValue);
             techniqueDef = Mathf.Max(techniqueDef, 100);
-            delTechnique = Mathf.Min(delTechnique, 1000);
+            delTechnique = Mathf.Min(delTechnique, ConstantValues.StatusMaxValue);
             loveDef = Mathf.Max(loveDef, 100);
-            delLove = Mathf.Min(delLove, 1000);
+            delLove = Mathf.Min(delLove, ConstantValues.StatusMaxValue);
 
             // powerデフォルト値
             if(powerSlider) {
-                powerSlider.sliderValue = powerDef / 1000f;
+                powerSlider.sliderValue = powerDef / ConstantValues.StatusMaxValue;
             }
             // spinデフォルト値
             if(spinSlider) {
-                spinSlider.sliderValue = spinDef / 1000f;
+                spinSlider.sliderValue = spinDef / ConstantValues.StatusMaxValue;
             }
             // techniqueデフォルト値
             if(controlSlider) {
-                controlSlider.sliderValue = techniqueDef / 1000f;
+                controlSlider.sliderValue = techniqueDef / ConstantValues.StatusMaxValue;
             }
             // loveデフォルト値
             if(loveSlider) {
-                loveSlider.sliderValue = loveDef / 1000f;
+                loveSlider.sliderValue = loveDef / ConstantValues.StatusMaxValue;
             }
 
             // powerスムーズ補間値
             if(powerDeltaSlider) {
-                powerDeltaSlider.sliderValue = delPower / 1000f;
+                powerDeltaSlider.sliderValue = delPower / ConstantValues.StatusMaxValue;
             }
             // spinスムーズ補間値
             if(spinDeltaSlider) {
-                spinDeltaSlider.sliderValue = delSpin / 1000f;
+                spinDeltaSlider.sliderValue = delSpin / ConstantValues.StatusMaxValue;
             }
             // technqueスムーズ補間値
             if(controlDeltaSlider) {
-                controlDeltaSlider.sliderValue = delTechnique / 1000f;
+                controlDeltaSlider.sliderValue = delTechnique / ConstantValues.StatusMaxValue;
             }
             // loveスムーズ補間値
             if(loveDeltaSlider) {
-                loveDeltaSlider.sliderValue = delLove / 1000f;
+                loveDeltaSlider.sliderValue = delLove / ConstantValues.StatusMaxValue;
             }
 
             // These four lookups run without a null check on the delta sliders, unlike the
@@ -749,25 +749,25 @@ public class CharactorMenu : MonoBehaviour {
                                     switch(gearsInfo.itemInfo.resourceName.ToLower()) {
                                         case "power":
                                             deltaPower = (int)gearsInfo.itemInfo.value;
-                                            if(charactorInfo.power == Mathf.Clamp(charactorInfo.power + deltaPower, 100, 1000)) {
+                                            if(charactorInfo.power == Mathf.Clamp(charactorInfo.power + deltaPower, 100, ConstantValues.StatusMaxValue)) {
                                                 noEffectFlag = true;
                                             }
                                             break;
                                         case "spin":
                                             deltaSpin = (int)gearsInfo.itemInfo.value;
-                                            if(charactorInfo.spin == Mathf.Clamp(charactorInfo.spin + deltaSpin, 100, 1000)) {
+                                            if(charactorInfo.spin == Mathf.Clamp(charactorInfo.spin + deltaSpin, 100, ConstantValues.StatusMaxValue)) {
                                                 noEffectFlag = true;
                                             }
                                             break;
                                         case "technique":
                                             deltaTechnique = (int)gearsInfo.itemInfo.value;
-                                            if(charactorInfo.technique == Mathf.Clamp(charactorInfo.technique + deltaTechnique, 100, 1000)) {
+                                            if(charactorInfo.technique == Mathf.Clamp(charactorInfo.technique + deltaTechnique, 100, ConstantValues.StatusMaxValue)) {
                                                 noEffectFlag = true;
                                             }
                                             break;
                                         case "love":
                                             deltaLove = (int)gearsInfo.itemInfo.value;
-                                            if(charactorInfo.love == Mathf.Clamp(charactorInfo.love + deltaLove, 100, 1000)) {
+                                            if(charactorInfo.love == Mathf.Clamp(charactorInfo.love + deltaLove, 100, ConstantValues.StatusMaxValue)) {
                                                 noEffectFlag = true;
                                             }
                                             break;
@@ -776,10 +776,10 @@ public class CharactorMenu : MonoBehaviour {
                                             deltaSpin = (int)gearsInfo.itemInfo.value;
                                             deltaTechnique = (int)gearsInfo.itemInfo.value;
                                             deltaLove = (int)gearsInfo.itemInfo.value;
-                                            if(charactorInfo.power == Mathf.Clamp(charactorInfo.power + deltaPower, 100, 1000)
-                                               && charactorInfo.spin == Mathf.Clamp(charactorInfo.spin + deltaSpin, 100, 1000)
-                                               && charactorInfo.technique == Mathf.Clamp(charactorInfo.technique + deltaTechnique, 100, 1000)
-                                               && charactorInfo.love == Mathf.Clamp(charactorInfo.love + deltaLove, 100, 1000)) {
+                                            if(charactorInfo.power == Mathf.Clamp(charactorInfo.power + deltaPower, 100, ConstantValues.StatusMaxValue)
+                                               && charactorInfo.spin == Mathf.Clamp(charactorInfo.spin + deltaSpin, 100, ConstantValues.StatusMaxValue)
+                                               && charactorInfo.technique == Mathf.Clamp(charactorInfo.technique + deltaTechnique, 100, ConstantValues.StatusMaxValue)
+                                               && charactorInfo.love == Mathf.Clamp(charactorInfo.love + deltaLove, 100, ConstantValues.StatusMaxValue)) {
                                                 noEffectFlag = true;
                                             }
                                             break;
@@ -812,29 +812,29 @@ public class CharactorMenu : MonoBehaviour {
                                             // addition. Coins and tickets are only held at 0 or
                                             // more, with no upper bound.
                                             charactorInfo.power += (int)gearsInfo.itemInfo.value;
-                                            charactorInfo.power = Mathf.Clamp(charactorInfo.power, 100, 1000);
+                                            charactorInfo.power = Mathf.Clamp(charactorInfo.power, 100, ConstantValues.StatusMaxValue);
                                             break;
                                         case "spin":
                                             charactorInfo.spin += (int)gearsInfo.itemInfo.value;
-                                            charactorInfo.spin = Mathf.Clamp(charactorInfo.spin, 100, 1000);
+                                            charactorInfo.spin = Mathf.Clamp(charactorInfo.spin, 100, ConstantValues.StatusMaxValue);
                                             break;
                                         case "technique":
                                             charactorInfo.technique += (int)gearsInfo.itemInfo.value;
-                                            charactorInfo.technique = Mathf.Clamp(charactorInfo.technique, 100, 1000);
+                                            charactorInfo.technique = Mathf.Clamp(charactorInfo.technique, 100, ConstantValues.StatusMaxValue);
                                             break;
                                         case "love":
                                             charactorInfo.love += (int)gearsInfo.itemInfo.value;
-                                            charactorInfo.love = Mathf.Clamp(charactorInfo.love, 100, 1000);
+                                            charactorInfo.love = Mathf.Clamp(charactorInfo.love, 100, ConstantValues.StatusMaxValue);
                                             break;
                                         case "all":
                                             charactorInfo.power += (int)gearsInfo.itemInfo.value;
-                                            charactorInfo.power = Mathf.Clamp(charactorInfo.power, 100, 1000);
+                                            charactorInfo.power = Mathf.Clamp(charactorInfo.power, 100, ConstantValues.StatusMaxValue);
                                             charactorInfo.spin += (int)gearsInfo.itemInfo.value;
-                                            charactorInfo.spin = Mathf.Clamp(charactorInfo.spin, 100, 1000);
+                                            charactorInfo.spin = Mathf.Clamp(charactorInfo.spin, 100, ConstantValues.StatusMaxValue);
                                             charactorInfo.technique += (int)gearsInfo.itemInfo.value;
-                                            charactorInfo.technique = Mathf.Clamp(charactorInfo.technique, 100, 1000);
+                                            charactorInfo.technique = Mathf.Clamp(charactorInfo.technique, 100, ConstantValues.StatusMaxValue);
                                             charactorInfo.love += (int)gearsInfo.itemInfo.value;
-                                            charactorInfo.love = Mathf.Clamp(charactorInfo.love, 100, 1000);
+                                            charactorInfo.love = Mathf.Clamp(charactorInfo.love, 100, ConstantValues.StatusMaxValue);
                                             break;
                                         case "money":
                                             GlobalScript.Instance.personalInfo.coin += (int)gearsInfo.itemInfo.value;
@@ -940,7 +940,7 @@ public class CharactorMenu : MonoBehaviour {
         do {
             do {
                 selectCharactorIndex++;
-                if(selectCharactorIndex >= 3) {
+                if(selectCharactorIndex >= ConstantValues.CharactorNumber) {
                     selectCharactorIndex = 0;
                 }
                 foreach(GearsInfo gearsInfo in GlobalScript.Instance.personalInfo.gearsList) {
