@@ -163,7 +163,7 @@ public class OtherMenu : MonoBehaviour
 	/// </summary>
 	void UpdateMode()
 	{
-		bool waitFlag = false;
+		bool actFlag = false;
 		if(currentMode != reserveMode){
 			GameObject obj = null;
 			switch(reserveMode){
@@ -185,13 +185,13 @@ public class OtherMenu : MonoBehaviour
 			}
 			if(obj != null){
 				if(obj.activeSelf)
-					waitFlag = true;
+					actFlag = true;
 				else
 					obj.SetActive(true);
 			}
 			// Also returns when the target has no panel (Leader), so currentMode never becomes
 			// Leader.
-			if(!waitFlag)return;
+			if(!actFlag)return;
 			
 			obj = null;
 			switch(currentMode){
