@@ -85,14 +85,14 @@ public class ButtonSuport : MonoBehaviour
         foreach (Type child in children)
         {
             // The Unity null check skips components that were destroyed but are still listed.
-            if (child == null || (Type)child == null)
+            if (child == null)
             {
                 continue;
             }
 
             if (child.name == targetName)
             {
-                return (Type)child;
+                return child;
             }
         }
 
