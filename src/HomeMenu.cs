@@ -208,18 +208,18 @@ public class HomeMenu : MonoBehaviour
 	void CostumeChangeAnimationStop()
 	{
 		// カメラ
-		GameObject mainCameraObject = GameObject.Find ("Cameras");
+		GameObject obj = GameObject.Find ("Cameras");
 		SplitCamera mainCameraScript = null;
 		// Throws if no "Cameras" object exists; the effect lookup below is null-checked.
-		mainCameraScript = mainCameraObject.GetComponent<SplitCamera>();
+		mainCameraScript = obj.GetComponent<SplitCamera>();
 		if(mainCameraScript) {
 			mainCameraScript.Stop();
 		}
 		// エフェクト
-		mainCameraObject = GameObject.Find ("CharactorEffect/CostumeChange");
+		obj = GameObject.Find ("CharactorEffect/CostumeChange");
 		ParticleSystem particle = null;
-		if(mainCameraObject) {
-			particle = mainCameraObject.GetComponent<ParticleSystem>();
+		if(obj) {
+			particle = obj.GetComponent<ParticleSystem>();
 		}
 		if(particle) {
 			particle.Stop();
