@@ -100,11 +100,11 @@ public class ShopMenu : MonoBehaviour
 					// Sold-out rows lose their collider so they cannot be clicked.
 					child.collider.enabled = false;
 				}
-				foreach(Transform sb in child.transform){
-					UILabel lbl = sb.GetComponent<UILabel>();
-					UISprite sp = sb.GetComponent<UISprite>();
-					UIWidget wig = sb.GetComponent<UIWidget>();
-					switch(sb.name){
+				foreach(Transform part in child.transform){
+					UILabel lbl = part.GetComponent<UILabel>();
+					UISprite sp = part.GetComponent<UISprite>();
+					UIWidget wig = part.GetComponent<UIWidget>();
+					switch(part.name){
 					case "Background":
 						wig.color = Color.white;
 						break;
