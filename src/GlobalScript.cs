@@ -25,8 +25,8 @@ public class GlobalScript : MonoBehaviour {
 		matchInfo				= new MatchInfo();
 		starReward				= new StarReward();
 		personalInfo			= new PersonalInfo();
-		defaultCharactorsInfo	= new CharactorInfo2[3];
-		for(int i=0; i<3; i++){
+		defaultCharactorsInfo	= new CharactorInfo2[ConstantValues.CharactorNumber];
+		for(int i=0; i<ConstantValues.CharactorNumber; i++){
 			personalInfo.charactorsInfo[i]		= new CharactorInfo2();
 			defaultCharactorsInfo[i]			= new CharactorInfo2();
 		}
@@ -91,8 +91,8 @@ public class GlobalScript : MonoBehaviour {
 	}
 	public void Initialize()
 	{
-		string[]	charactorInfoNames = new string[3];
-		for(int i=0; i<3; i++){
+		string[]	charactorInfoNames = new string[ConstantValues.CharactorNumber];
+		for(int i=0; i<ConstantValues.CharactorNumber; i++){
 			switch(i){
 			case 0:		charactorInfoNames[i]	= "Charactor0Info";			break;
 			case 1:		charactorInfoNames[i]	= "Charactor1Info";			break;
@@ -100,7 +100,7 @@ public class GlobalScript : MonoBehaviour {
 			}
 		}
 		TextAsset		textAsset;
-		for(int i=0; i<3; i++){
+		for(int i=0; i<ConstantValues.CharactorNumber; i++){
 			// A missing resource leaves that entry at its defaults and does not throw.
 			textAsset = Instantiate(Resources.Load (charactorInfoNames[i], typeof(TextAsset)) ) as TextAsset;
 			if(textAsset != null){
@@ -110,7 +110,7 @@ public class GlobalScript : MonoBehaviour {
 		}
 		// unlockをtrueにする
 		personalInfo.charactorsInfo[1].unlock	= true;
-		for(int i=0; i<3; i++){
+		for(int i=0; i<ConstantValues.CharactorNumber; i++){
 			// 服はplayerXをwearにする
 			personalInfo.charactorsInfo[i].RemoveCostumeName("wear");  
 			personalInfo.charactorsInfo[i].AddCostumeName("wear", "Player "+i.ToString() );
