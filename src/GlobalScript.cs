@@ -187,7 +187,7 @@ public class GlobalScript : MonoBehaviour {
 		IsReplay	= ( PlayerPrefs.GetInt("IsReplay", 1) != 0 );
 
 		// With no saved value, character 1 is selected by default, the one unlocked above.
-		selectionCharactorIndex = PlayerPrefs.GetInt("SelectionCharactorIndex", 1);
+		selectionCharactorIndex = PlayerPrefs.GetInt("SelectionCharactorIndex", ConstantValues.DefaultCharactorIndex);
 		selectionHomeIndex	= PlayerPrefs.GetInt("SelectionHomeIndex", 0);
 
 		personalInfo.Load();
