@@ -57,8 +57,8 @@ public class StarReward{
 	}
 	
 	public void Check(){
-		System.Array type = System.Enum.GetValues (typeof(Reward));
-		foreach(Reward key in type){
+		System.Array rewards = System.Enum.GetValues (typeof(Reward));
+		foreach(Reward key in rewards){
 			int rewardValue = (int) key;
 			if( !counter.flag[rewardValue] ){
 				int count = counter.count[rewardValue];
@@ -157,15 +157,15 @@ public class StarReward{
 	
 	public void DebugView(){
 		Debug.Log("REWARD VIEW");
-		System.Array type = System.Enum.GetValues (typeof(Reward));
-		foreach(Reward key in type){
+		System.Array rewards = System.Enum.GetValues (typeof(Reward));
+		foreach(Reward key in rewards){
 			Debug.Log(key.ToString() + " : " + counter.count[(int) key]);
 		}
 	}
 	
 	public void DataClear(){
-		System.Array type = System.Enum.GetValues (typeof(Reward));
-		foreach(Reward key in type){
+		System.Array rewards = System.Enum.GetValues (typeof(Reward));
+		foreach(Reward key in rewards){
 			// The keys are the enum names, so renaming a member drops its saved progress.
 			PlayerPrefs.DeleteKey(key.ToString() + "Flag");
 			PlayerPrefs.DeleteKey(key.ToString());
@@ -176,16 +176,16 @@ public class StarReward{
 	}
 	
 	public void Save(){
-		System.Array type = System.Enum.GetValues (typeof(Reward));
-		foreach(Reward key in type){
+		System.Array rewards = System.Enum.GetValues (typeof(Reward));
+		foreach(Reward key in rewards){
 			PlayerPrefs.SetInt(key.ToString() + "Flag", (counter.flag[(int) key])?1:0);
 			PlayerPrefs.SetInt(key.ToString(), counter.count[(int) key]);
 		}
 	}
 	
 	public void Load(){
-		System.Array type = System.Enum.GetValues (typeof(Reward));
-		foreach(Reward key in type){
+		System.Array rewards = System.Enum.GetValues (typeof(Reward));
+		foreach(Reward key in rewards){
 			counter.flag[(int) key]	= (PlayerPrefs.GetInt(key.ToString() + "Flag", 0) != 0)?true:false;
 			counter.count[(int) key]	= PlayerPrefs.GetInt(key.ToString(), 0);
 		}
