@@ -53,7 +53,7 @@ public class GoodsInfo
             reader.XmlResolver = null;
             try
             {
-                bool item = false;
+                bool inItem = false;
                 GoodsInfo goodsInfo = null;
 
                 while (reader.Read())
@@ -67,10 +67,10 @@ public class GoodsInfo
                             // タグ名を調べる
                             if (reader.Name.ToLower() == "item")
                             {
-                                item = true;
+                                inItem = true;
                                 goodsInfo = new GoodsInfo();
                             }
-                            if (item)
+                            if (inItem)
                             {
                                 // 属性あり
                                 if (reader.Name.ToLower() == "content" && reader.MoveToFirstAttribute())
@@ -155,13 +155,13 @@ public class GoodsInfo
                         case XmlNodeType.EndElement:
                             // The entry is added only when </item> closes, so an unclosed last
                             // item is dropped.
-                            if (reader.Name.ToLower() == "item" && item)
+                            if (reader.Name.ToLower() == "item" && inItem)
                             {
                                 if (goodsInfo != null)
                                 {
                                     destList.Add(goodsInfo);
                                 }
-                                item = false;
+                                inItem = false;
                                 goodsInfo = null;
                             }
                             break;
