@@ -231,7 +231,7 @@ public class ConstantValues
         // マックス値の誤差認識値
         public const float PowerMaxTolerance = 0.98f;
         /// <summary>
-        /// Spin counts as maximum within this distance of the limit, while power uses a 0.98
+        /// Spin counts as maximum within this distance of the centre (0), while power uses a 0.98
         /// threshold.
         /// </summary>
         public const float SpinMaxTolerance = 0.02f;
